@@ -59,7 +59,7 @@ public class EpisodeTitle : MonoBehaviour
 	{
 		// Steps: 0 sets up the cutscene, 1 and 2 both wait one unscaled second after the start, 3
 		// waits for the animation to finish.
-		if ((TouchManager.GetInstance().m_Environment == TouchManager.Environment.IN_GAME ||
+		if ((TouchManager.GetInstance().m_Environment == TouchManager.Environment.INGAME ||
 			TouchManager.GetInstance().m_Environment == TouchManager.Environment.READY_FOR_CUTSCENE)
 			&& m_Progress == 0)
 		{

@@ -446,7 +446,7 @@ public partial class InfoManager : MonoBehaviour
 		return m_AdVisible;
 	}
 
-	public void HideBannerInTime(float delay) {
+	public void HideBannerInTime(float delay = 0f) {
 		m_HideBannerTime = Time.time + delay;
 	}
 

@@ -103,7 +103,7 @@ public partial class InfoManager : MonoBehaviour
 	}
 	public string GetLevelCaption(int index) {
 		if (m_HashList == null) Init();
-		return TextsFile.GetText( (StringConst.STR_KEY)( (int)StringConst.STR_KEY.STR_LEVEL_NAME_1 + index ) );
+		return TextsFile.GetText( (StringConst.STR_KEY)( (int)StringConst.STR_KEY.LEVELN_NAME_0 + index ) );
 	}
 	
 	public int GetLevelIndex(string name) {

@@ -601,7 +601,7 @@ public class LevelSelectionManager : MonoBehaviour
         }
 
         GameObject para_txt = TextManager.GetInstance().GetWord(TextsFile.GetText(StringConst.STR_KEY.MORE_CYTERA),
-                                                                TextManager.TextSkin.F_Normal, TextManager.Align.ACenter, (Transform)null,
+                                                                TextManager.TextSkin.F_Normal, TextManager.Align.ACenter, (Material)null,
                                                                 1f);
         para_txt.name = "button_more_cytera";
 
@@ -617,7 +617,7 @@ public class LevelSelectionManager : MonoBehaviour
             GameObject old_txt = transform.FindChild("gui_bar_stars").transform.FindChild("total").gameObject;
             UnityEngine.Object.Destroy(old_txt);
             GameObject total_txt = TextManager.GetInstance().GetWord(TextsFile.GetText(StringConst.STR_KEY.LABEL_TOTAL),
-                                                                TextManager.TextSkin.F_Normal, TextManager.Align.ACenter, (Transform)null,
+                                                                TextManager.TextSkin.F_Normal, TextManager.Align.ACenter, (Material)null,
                                                                 1f);
             total_txt.name = "total";
 
@@ -1700,7 +1700,7 @@ public class LevelSelectionManager : MonoBehaviour
             starsCountText = "" + stars + "/" + max;
         }
         GameObject count = TextManager.GetInstance().GetWord(starsCountText,
-                                                                TextManager.TextSkin.F_White, TextManager.Align.ACenter, (Transform)null,
+                                                                TextManager.TextSkin.F_White, TextManager.Align.ACenter, (Material)null,
                                                                 1f);
         count.name = "count";
         SetLayer(count.transform, "GUI");
@@ -1717,7 +1717,7 @@ public class LevelSelectionManager : MonoBehaviour
                 UnityEngine.Object.Destroy(old_txt);
             }
             GameObject total_txt = TextManager.GetInstance().GetWord(TextsFile.GetText(StringConst.STR_KEY.LABEL_TOTAL),
-                                                                  TextManager.TextSkin.F_Normal, TextManager.Align.ACenter, (Transform)null,
+                                                                  TextManager.TextSkin.F_Normal, TextManager.Align.ACenter, (Material)null,
                                                                   1f);
             total_txt.name = "total";
 

@@ -710,8 +710,8 @@ public class PopupManager : MonoBehaviour
 			string confirmText = (confirmId == StringConst.STR_KEY.EMPTY) ? confirm : TextsFile.GetText(confirmId);
 			// The back label pairs with the confirm label: OK becomes CANCEL, YES becomes NO, and
 			// anything else becomes BACK.
-			StringConst.STR_KEY backText = (confirmId == StringConst.STR_KEY.OK) ? StringConst.STR_KEY.CANCEL
-											: (confirmId == StringConst.STR_KEY.YES) ? StringConst.STR_KEY.NO : StringConst.STR_KEY.BACK;
+			StringConst.STR_KEY backText = (confirmId == StringConst.STR_KEY.OK) ? StringConst.STR_KEY.BUTTON_CANCEL
+											: (confirmId == StringConst.STR_KEY.YES) ? StringConst.STR_KEY.NO : StringConst.STR_KEY.BUTTON_BACK;
 			GameObject confirmWord = TextManager.GetInstance().GetWord(confirmText, TextManager.TextSkin.F_Blue, TextManager.Align.ACenter);
 			confirmWord.name = "GET";
 			confirmWord.transform.parent = popup.transform;
@@ -1250,9 +1250,9 @@ public class PopupManager : MonoBehaviour
 	{
 		m_LangId++;
 		if (m_LangId >= 7) m_LangId = 0;
-		// The analytics button type is computed as an offset from OptionsLanguageArabic, so those
+		// The analytics button type is computed as an offset from OptionsLanguageEnglish, so those
 		// enum values must stay consecutive in language-id order.
-		InfoManager.GetInstance().ButtonPressed( (InfoManager.ButtonType)((int)InfoManager.ButtonType.OptionsLanguageArabic + m_LangId) );
+		InfoManager.GetInstance().ButtonPressed( (InfoManager.ButtonType)((int)InfoManager.ButtonType.OptionsLanguageEnglish + m_LangId) );
 
 		InfoManager.GetInstance().SetOption(InfoManager.OptionsMenu.LANGUAGE, m_LangId);
 		UpdateOptionWindov();

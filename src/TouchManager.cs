@@ -21,6 +21,7 @@ public class TouchManager : MonoBehaviour
 		SCORETABLE,
 		SHOP,
 		POPUP,
+		TOO_SMALL_FOR_TUTORIAL,
 	};
 	
 	#region private

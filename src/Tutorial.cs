@@ -137,7 +137,7 @@ public class Tutorial : MonoBehaviour
 	
 	void ShowText1()
 	{
-		if (m_Text1 == StringConst.STR_KEY.NONE)
+		if (m_Text1 == StringConst.STR_KEY.EMPTY)
 			return;
 		
 		m_TextSkin1 = TextManager.GetInstance().GetWord(TextsFile.GetText(m_Text1), TextManager.TextSkin.F_White, TextManager.Align.ACenter);
@@ -159,12 +159,12 @@ public class Tutorial : MonoBehaviour
 	
 	void ShowText2()
 	{
-		if (m_Text2 == StringConst.STR_KEY.NONE)
+		if (m_Text2 == StringConst.STR_KEY.EMPTY)
 			return;
 
 		// The second caption is yellow when a third caption follows it, and plain when it is the
 		// last one.
-		m_TextSkin2 = TextManager.GetInstance().GetWord(TextsFile.GetText(m_Text2), (m_Text3 != StringConst.STR_KEY.NONE) ? TextManager.TextSkin.F_Yellow : TextManager.TextSkin.F_Normal, TextManager.Align.ACenter);
+		m_TextSkin2 = TextManager.GetInstance().GetWord(TextsFile.GetText(m_Text2), (m_Text3 != StringConst.STR_KEY.EMPTY) ? TextManager.TextSkin.F_Yellow : TextManager.TextSkin.F_Normal, TextManager.Align.ACenter);
 		m_TextSkin2.transform.parent = m_GUITutorial.Find("gui_tutorial_tablefront");
 		InfoManager.GetInstance().SetLayer(m_TextSkin2.transform, LayerMask.NameToLayer("GUI_CutScene"));
 		
@@ -177,7 +177,7 @@ public class Tutorial : MonoBehaviour
 		
 		// The caption sits below the first one at a spacing taken from that caption's scaled
 		// height. Without a first caption it takes the first caption's top position.
-		if (m_Text1 != StringConst.STR_KEY.NONE)
+		if (m_Text1 != StringConst.STR_KEY.EMPTY)
 			m_TextSkin2.transform.position = m_TextSkin1.transform.position + Vector3.down * (m_TextSkin1.GetComponent<Boundary>().extents.y * 1.6f * m_TextSkin1.transform.localScale.y * 6.5f); 
 		else
 		{
@@ -189,7 +189,7 @@ public class Tutorial : MonoBehaviour
 	
 	void ShowText3()
 	{
-		if (m_Text3 == StringConst.STR_KEY.NONE)
+		if (m_Text3 == StringConst.STR_KEY.EMPTY)
 			return;
 		
 		m_TextSkin3 = TextManager.GetInstance().GetWord(TextsFile.GetText(m_Text3), TextManager.TextSkin.F_Normal, TextManager.Align.ACenter);

@@ -1,0 +1,4 @@
+// Main.cs imports this namespace (using Descent;); it holds nothing.
+namespace Descent
+{
+}
