@@ -249,6 +249,13 @@ namespace UnityEngine
 			Application.loadedLevel = Scenes.IndexOf(name);
 		}
 
+		// A scene object whose children and components the code looks up, but whose art and prefab
+		// are missing: lookups on it make what they ask for, as on a placeholder template.
+		public static GameObject Placeholder(string name)
+		{
+			return new GameObject(name, true, true);
+		}
+
 		public static void SetScreenSize(int width, int height)
 		{
 			Screen.width = width;

@@ -33,6 +33,7 @@ namespace UnityEngine
 	public static class Physics
 	{
 		private const float TouchSlop = 1e-3f;      // boxes this close count as touching
+		private const float CloseSlop = 0.1f;       // pairs this close are resolved in the step
 		private const float SleepSpeed = 0.05f;
 		private const int SleepSteps = 10;
 		private const float Friction = 0.5f;
@@ -101,6 +102,7 @@ namespace UnityEngine
 			{
 				owners[rb.gameObject] = rb;
 				rb.m_InContact = false;
+				rb.m_Supported = false;
 				rb.m_StepOffset = Vector3.zero;
 				if (rb.isKinematic || rb.m_Sleeping)
 				{
@@ -144,30 +146,46 @@ namespace UnityEngine
 				bodyOf[colliders[i]] = bodies[i];
 			}
 
-			// The first pass looks at every pair and keeps the close ones for the later passes.
-			var touching = new HashSet<Pair>();
-			var events = new List<Event>();
-			var close = new List<int>();
+			// Contacts: one sweep along x finds the touching pairs (and the close ones, resolved below).
+			var order = new int[n];
+			var kind = new int[n];  // 1: has a body, 2: has a non-kinematic body, +4: trigger
 			for (int i = 0; i < n; i++)
 			{
-				for (int j = i + 1; j < n; j++)
+				order[i] = i;
+				kind[i] = (bodies[i] is null ? 0 : (bodies[i].isKinematic ? 1 : 3)) + (colliders[i].isTrigger ? 4 : 0);
+			}
+			System.Array.Sort(order, (p, q) => boxes[p].min.x.CompareTo(boxes[q].min.x));
+			var touching = new HashSet<Pair>();
+			var events = new List<Event>();
+			var close = new List<(int, int)>();
+			for (int ii = 0; ii < n; ii++)
+			{
+				int i = order[ii];
+				float reach = boxes[i].max.x + CloseSlop;
+				for (int jj = ii + 1; jj < n; jj++)
 				{
+					int j = order[jj];
+					if (boxes[j].min.x > reach)
+					{
+						break;
+					}
+					int k = kind[i] | kind[j];
+					bool trigger = (k & 4) != 0;
 					Rigidbody a = bodies[i];
 					Rigidbody b = bodies[j];
-					bool trigger = colliders[i].isTrigger || colliders[j].isTrigger;
-					bool dynamic = (a != null && !a.isKinematic) || (b != null && !b.isKinematic);
-					if (ReferenceEquals(a, b) || !(dynamic || (trigger && (a != null || b != null))))
+					if (((k & 2) == 0 && !(trigger && (k & 1) != 0)) || ReferenceEquals(a, b))
 					{
 						continue;
 					}
-					Bounds ba = Shifted(boxes[i], a);
-					Bounds bb = Shifted(boxes[j], b);
-					if (!trigger && Touch(ba, bb, 0.1f))
+					if (!Touch(boxes[i], boxes[j], CloseSlop))
 					{
-						close.Add(i);
-						close.Add(j);
+						continue;
 					}
-					if (!Touch(ba, bb, TouchSlop))
+					if (!trigger)
+					{
+						close.Add((i, j));
+					}
+					if (!Touch(boxes[i], boxes[j], TouchSlop))
 					{
 						continue;
 					}
@@ -177,18 +195,14 @@ namespace UnityEngine
 					{
 						NewContact(colliders[i], a, colliders[j], b, trigger, events);
 					}
-					if (!trigger)
-					{
-						Resolve(ba, a, bb, b);
-					}
 				}
 			}
-			for (int iter = 1; iter < Iterations; iter++)
+			// Bottom-up, so that stacks settle in few passes.
+			close.Sort((p, q) => Mathf.Min(boxes[p.Item1].min.y, boxes[p.Item2].min.y).CompareTo(Mathf.Min(boxes[q.Item1].min.y, boxes[q.Item2].min.y)));
+			for (int iter = 0; iter < Iterations; iter++)
 			{
-				for (int k = 0; k < close.Count; k += 2)
+				foreach (var (i, j) in close)
 				{
-					int i = close[k];
-					int j = close[k + 1];
 					Bounds ba = Shifted(boxes[i], bodies[i]);
 					Bounds bb = Shifted(boxes[j], bodies[j]);
 					if (Touch(ba, bb, TouchSlop))
@@ -212,7 +226,7 @@ namespace UnityEngine
 			// Apply the pushes, then let bodies that rest slowly in contact fall asleep.
 			foreach (Rigidbody rb in owners.Values)
 			{
-				if (rb.m_StepOffset != Vector3.zero)
+				if (rb.m_StepOffset.sqrMagnitude > 0f)
 				{
 					rb.transform.position += rb.m_StepOffset;
 					rb.m_StepOffset = Vector3.zero;
@@ -271,23 +285,13 @@ namespace UnityEngine
 		}
 
 		// Pushes the movable side(s) out along the axis of least penetration (the lighter one moves
-		// more) and removes the approaching velocity, with a little friction along the contact.
+		// more) and removes the approaching velocity, with a little friction along the contact. A
+		// body that already rests on something counts as fixed for what lies on top of it.
 		private static void Resolve(Bounds ba, Rigidbody a, Bounds bb, Rigidbody b)
 		{
 			bool movA = Movable(a);
 			bool movB = Movable(b);
-			if (movA)
-			{
-				a.m_InContact = true;
-			}
-			if (movB)
-			{
-				b.m_InContact = true;
-			}
-			float invA = movA ? 1f / Mass(a) : 0f;
-			float invB = movB ? 1f / Mass(b) : 0f;
-			float invSum = invA + invB;
-			if (invSum <= 0f)
+			if (!movA && !movB)
 			{
 				return;
 			}
@@ -295,6 +299,7 @@ namespace UnityEngine
 			float px = Mathf.Min(amax.x - bmin.x, bmax.x - amin.x);
 			float py = Mathf.Min(amax.y - bmin.y, bmax.y - amin.y);
 			float pz = Mathf.Min(amax.z - bmin.z, bmax.z - amin.z);
+			// n points from b to a.
 			Vector3 n;
 			float depth;
 			if (px <= py && px <= pz)
@@ -312,7 +317,25 @@ namespace UnityEngine
 				depth = pz;
 				n = new Vector3(0f, 0f, ba.center.z < bb.center.z ? -1f : 1f);
 			}
-			// n points from b to a.
+			float invA = movA && !(n.y < 0f && a.m_Supported) ? 1f / Mass(a) : 0f;
+			float invB = movB && !(n.y > 0f && b.m_Supported) ? 1f / Mass(b) : 0f;
+			float invSum = invA + invB;
+			if (invSum <= 0f)
+			{
+				invA = movA ? 1f : 0f;
+				invB = movB ? 1f : 0f;
+				invSum = invA + invB;
+			}
+			if (movA)
+			{
+				a.m_InContact = true;
+				a.m_Supported |= n.y > 0f && invB == 0f;
+			}
+			if (movB)
+			{
+				b.m_InContact = true;
+				b.m_Supported |= n.y < 0f && invA == 0f;
+			}
 			if (depth > 0f)
 			{
 				if (movA)
@@ -357,7 +380,7 @@ namespace UnityEngine
 
 		private static Bounds Shifted(Bounds box, Rigidbody rb)
 		{
-			if (rb != null)
+			if (!(rb is null))
 			{
 				box.center += rb.m_StepOffset;
 			}
@@ -366,7 +389,7 @@ namespace UnityEngine
 
 		private static bool Movable(Rigidbody rb)
 		{
-			return rb != null && !rb.isKinematic && !rb.m_Sleeping;
+			return !(rb is null) && !rb.isKinematic && !rb.m_Sleeping;
 		}
 
 		private static bool Moving(Rigidbody rb)

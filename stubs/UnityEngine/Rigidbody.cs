@@ -17,6 +17,7 @@ namespace UnityEngine
 		internal bool m_Sleeping;
 		internal int m_SlowSteps;
 		internal bool m_InContact;
+		internal bool m_Supported;
 		internal Vector3 m_StepOffset;
 
 		public Vector3 angularVelocity;

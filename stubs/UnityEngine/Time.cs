@@ -11,6 +11,8 @@ namespace UnityEngine
 		public static float deltaTime { get; private set; }
 		public static float fixedTime { get; private set; }
 		public static int frameCount { get; private set; }
+		// Unscaled: audio plays on whatever the time scale is.
+		public static float realtimeSinceStartup { get; private set; }
 
 		public static float timeScale
 		{
@@ -23,12 +25,13 @@ namespace UnityEngine
 			deltaTime = realDeltaTime * s_TimeScale;
 			time += deltaTime;
 			fixedTime = time;
+			realtimeSinceStartup += realDeltaTime;
 			frameCount++;
 		}
 
 		internal static void Reset()
 		{
-			time = deltaTime = fixedTime = 0f;
+			time = deltaTime = fixedTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
 			s_TimeScale = 1f;
 		}
