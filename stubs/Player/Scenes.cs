@@ -34,70 +34,12 @@ public static class Scenes
 		}
 		else
 		{
-			BuildLevel();
+			LevelScene.Build();
 		}
 	}
 
 	private static void BuildMenu()
 	{
 		new GameObject("_LevelSelection4").AddComponent<LevelSelectionManager>();
-	}
-
-	private static void BuildLevel()
-	{
-		GameObject camera = new GameObject("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		camera.transform.position = new Vector3(6f, 3f, -14f);
-
-		new GameObject("ReallyUsefulValues").AddComponent<ReallyUsefulValues>();
-
-		GameObject init = new GameObject("Init");
-		Child(init, "_world_center", new Vector3(8f, 0f, 0f));
-		Child(init, "Buzz", new Vector3(0f, 0f, 0f));
-		init.AddComponent<Init>();
-
-		GameObject ground = Solid("Ground", "GroundTag", "PHX_Static", new Vector3(10f, -0.5f, 0f), new Vector3(60f, 1f, 10f));
-		ground.AddComponent<BoxCollider>();
-
-		// Two posts and a plank, with an alien on each post and one on the plank.
-		Block("Block_Wood", new Vector3(11f, 1f, 0f), new Vector3(0.5f, 2f, 1f));
-		Block("Block_Wood", new Vector3(14f, 1f, 0f), new Vector3(0.5f, 2f, 1f));
-		Block("Block_Glass", new Vector3(12.5f, 2.25f, 0f), new Vector3(4f, 0.5f, 1f));
-		Alien(new Vector3(11f, 2.9f, 0f));
-		Alien(new Vector3(14f, 2.9f, 0f));
-		Alien(new Vector3(12.5f, 2.9f, 0f));
-	}
-
-	private static void Child(GameObject parent, string name, Vector3 position)
-	{
-		GameObject child = new GameObject(name);
-		child.transform.position = position;
-		child.transform.parent = parent.transform;
-	}
-
-	private static GameObject Solid(string name, string tag, string layer, Vector3 position, Vector3 size)
-	{
-		GameObject go = new GameObject(name);
-		go.tag = tag;
-		go.layer = LayerMask.NameToLayer(layer);
-		go.transform.position = position;
-		go.transform.localScale = size;
-		return go;
-	}
-
-	private static void Block(string tag, Vector3 position, Vector3 size)
-	{
-		GameObject block = Solid(tag, tag, "PHX_Active", position, size);
-		block.AddComponent<BoxCollider>();
-		block.AddComponent<Rigidbody>();
-		block.AddComponent<Block>();
-	}
-
-	private static void Alien(Vector3 position)
-	{
-		GameObject alien = Solid("alien", "AlienTag", "PHX_Active", position, Vector3.one * 0.6f);
-		alien.AddComponent<SphereCollider>();
-		alien.AddComponent<Rigidbody>();
 	}
 }
