@@ -17,7 +17,10 @@ public class FloatingWindowManager : MonoBehaviour
 
 			GameObject guiCamera = new GameObject("_gui_camera");
 			guiCamera.transform.parent = obj.transform;
-			guiCamera.AddComponent<Camera>().orthographic = true;
+			Camera camera = guiCamera.AddComponent<Camera>();
+			camera.orthographic = true;
+			// Drawn over the menu's own camera.
+			camera.depth = 1f;
 		}
 		return m_Singleton;
 	}

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player: the console host that starts the game. It loads the first scene,
 // runs frames of 1/60 s and turns the typed commands into touches and keys:
-//   tap NAME              a touch begins and ends where the active object NAME is seen
+//   tap NAME              a touch begins and ends where the active object NAME (or path
+//                         a/b/NAME) is seen
 //   drag X1 Y1 X2 Y2      a touch moves from one screen point to the other over several frames
 //   back                  the Escape (Android back) key
 //   wait SECONDS          frames for that long
@@ -107,7 +108,7 @@ public static class Program
 	public static bool Tap(string name)
 	{
 		GameObject target = GameObject.Find(name);
-		Camera camera = target == null ? null : CameraShowing(target.layer);
+		Camera camera = target == null ? null : CameraShowing(target.layer, target.transform.position);
 		if (camera == null)
 		{
 			Console.WriteLine("tap: no " + name + " in view");
@@ -123,12 +124,15 @@ public static class Program
 		return true;
 	}
 
-	private static Camera CameraShowing(int layer)
+	// The deepest camera that renders the layer and has the point on the screen (and, for a
+	// perspective camera, in front of it).
+	private static Camera CameraShowing(int layer, Vector3 point)
 	{
 		Camera found = null;
 		foreach (Camera camera in Camera.allCameras)
 		{
-			if ((camera.cullingMask & (1 << layer)) != 0)
+			Vector3 view = camera.WorldToViewportPoint(point);
+			if ((camera.cullingMask & (1 << layer)) != 0 && (view.z > 0f || camera.orthographic) && view.x >= 0f && view.x <= 1f && view.y >= 0f && view.y <= 1f)
 			{
 				found = camera;
 			}

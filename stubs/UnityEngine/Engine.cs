@@ -191,15 +191,24 @@ namespace UnityEngine
 		{
 			Time.Advance(deltaTime);
 			Physics.Simulate(Time.deltaTime);
-			List<MonoBehaviour> behaviours = ActiveComponents<MonoBehaviour>();
-			foreach (MonoBehaviour mb in behaviours)
+			// Behaviours made by a Start get theirs in the same pass, before any Update.
+			List<MonoBehaviour> behaviours;
+			bool started = true;
+			do
 			{
-				if (mb.enabled && !mb.m_Started && !mb.m_Destroyed)
+				behaviours = ActiveComponents<MonoBehaviour>();
+				started = false;
+				foreach (MonoBehaviour mb in behaviours)
 				{
-					mb.m_Started = true;
-					Call(mb, "Start", null);
+					if (mb.enabled && !mb.m_Started && !mb.m_Destroyed)
+					{
+						mb.m_Started = true;
+						started = true;
+						Call(mb, "Start", null);
+					}
 				}
 			}
+			while (started);
 			foreach (MonoBehaviour mb in behaviours)
 			{
 				if (mb.enabled && mb.m_Started && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)

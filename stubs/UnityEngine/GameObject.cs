@@ -159,11 +159,20 @@ namespace UnityEngine
 			m_Components.Add(c);
 		}
 
+		// A name with '/' is a path down the hierarchy, as in Unity: "levels/gui_menucastle_1".
 		public static GameObject Find(string name)
 		{
+			string[] path = name.Split('/');
 			foreach (GameObject go in Engine.ActiveObjects())
 			{
-				if (go.name == name)
+				Transform t = go.transform;
+				int i = path.Length - 1;
+				while (i >= 0 && t != null && t.gameObject.name == path[i])
+				{
+					t = t.parent;
+					i--;
+				}
+				if (i < 0)
 				{
 					return go;
 				}
