@@ -271,7 +271,7 @@ namespace UnityEngine
 			Screen.height = height;
 		}
 
-		// Starts the engine over: no object, no pending destroy or load, time at zero.
+		// Starts the engine over: no object or loaded asset, no pending destroy or load, time at zero.
 		public static void Reset()
 		{
 			foreach (GameObject go in s_Objects.ToArray())
@@ -284,6 +284,7 @@ namespace UnityEngine
 			QuitRequested = false;
 			Time.Reset();
 			Input.EndFrame();
+			Resources.Unload();
 		}
 	}
 }

@@ -10,6 +10,11 @@ namespace UnityEngine
 	{
 		private static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
 
+		internal static void Unload()
+		{
+			s_Loaded.Clear();
+		}
+
 		public static Object Load(string path)
 		{
 			return Load(path, null);

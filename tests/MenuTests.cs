@@ -1,0 +1,80 @@
+using UnityEngine;
+using Xunit;
+
+// The start as the phone does it: the menu with its intro, the episodes and levels, and the way
+// into a level.
+public class MenuTests : GameTest
+{
+	private LevelSelectionManager StartAtEpisodes()
+	{
+		Program.Start(PrefsFile);
+		Program.Wait(0.5f);
+		Program.Tap("intro_logo_button");
+		Program.Wait(0.5f);
+		return LevelSelectionManager.GetInstance();
+	}
+
+	private Transform Castle(LevelSelectionManager menu, int level)
+	{
+		return menu.transform.Find("GUI_LevelSelect").Find("EP1").Find("levels").GetChild(level);
+	}
+
+	[Fact]
+	public void BootShowsTheIntroUntilItsButtonIsTapped()
+	{
+		Program.Start(PrefsFile);
+		Program.Wait(0.5f);
+		Assert.Equal(LevelSelectionManager.MenuState.MS_Intro, LevelSelectionManager.GetInstance().m_MenuState);
+		Assert.NotNull(GameObject.Find("Intro"));
+
+		Program.Tap("intro_logo_button");
+		Program.Wait(0.5f);
+
+		Assert.Equal(LevelSelectionManager.MenuState.MS_EPISODE_SELECT, LevelSelectionManager.GetInstance().m_MenuState);
+		Assert.Null(GameObject.Find("Intro"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void SwipesMoveBetweenEpisodesAndATapOpensItsLevels()
+	{
+		LevelSelectionManager menu = StartAtEpisodes();
+		Program.Drag(new Vector2(900f, 360f), new Vector2(300f, 360f));
+		Assert.Equal(1, InfoManager.GetInstance().m_CurrentEpisode);
+		Program.Drag(new Vector2(300f, 360f), new Vector2(900f, 360f));
+		Assert.Equal(0, InfoManager.GetInstance().m_CurrentEpisode);
+
+		Program.Tap("gui_menucastle_1");
+		Assert.Equal(LevelSelectionManager.MenuState.MS_LEVEL_SELECT, menu.m_MenuState);
+		Assert.True(Castle(menu, 0).gameObject.active);
+		Assert.False(Castle(menu, 1).gameObject.active);
+
+		Program.Wait(0.5f);
+		Program.Tap("_gui_episodes_back");
+		Assert.Equal(LevelSelectionManager.MenuState.MS_EPISODE_SELECT, menu.m_MenuState);
+	}
+
+	[Fact]
+	public void AnUnlockedLevelLoadsThroughTheLoadingScreenAndALockedOneDoesNot()
+	{
+		LevelSelectionManager menu = StartAtEpisodes();
+		Program.Tap("gui_menucastle_1");
+		Program.Wait(0.5f);
+		Vector3 locked = InfoManager.GetInstance().GetOrthoCam().WorldToScreenPoint(Castle(menu, 1).position);
+		Program.Drag(locked, locked);
+		Program.Wait(2f);
+		Assert.Equal("LevelSelection", Application.loadedLevelName);
+
+		Program.Tap("levels/gui_menucastle_1");
+		Assert.Equal(TouchManager.Environment.LOADING, TouchManager.GetInstance().m_Environment);
+		Program.Wait(4f);
+
+		Assert.Equal(InfoManager.GetInstance().GetLevelName(0), Application.loadedLevelName);
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Null(GameObject.Find("Init"));
+		Assert.NotNull(GameObject.Find("_Main").GetComponent<Main>());
+		Assert.False(LoadingScreenManager.HasInstance());
+		Assert.Equal(TouchManager.Environment.INGAME, TouchManager.GetInstance().m_Environment);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
