@@ -1,5 +1,6 @@
 // Stand-in for the Unity player: the objects of a level scene that the game's code looks up and
-// that no prefab brings. One small layout serves every level.
+// that no prefab brings. One small layout serves every level: Buzz's place on the left and, to his
+// right, two wooden posts under a glass plank with three aliens on it.
 using UnityEngine;
 
 public static class LevelScene
@@ -21,13 +22,12 @@ public static class LevelScene
 		GameObject ground = Solid("Ground", "GroundTag", "PHX_Static", new Vector3(10f, -0.5f, 0f), new Vector3(60f, 1f, 10f));
 		ground.AddComponent<BoxCollider>();
 
-		// Two posts and a plank, with an alien on each post and one on the plank.
 		Block("Block_Wood", new Vector3(11f, 1f, 0f), new Vector3(0.5f, 2f, 1f));
 		Block("Block_Wood", new Vector3(14f, 1f, 0f), new Vector3(0.5f, 2f, 1f));
 		Block("Block_Glass", new Vector3(12.5f, 2.25f, 0f), new Vector3(4f, 0.5f, 1f));
-		Alien(new Vector3(11f, 2.9f, 0f));
-		Alien(new Vector3(14f, 2.9f, 0f));
-		Alien(new Vector3(12.5f, 2.9f, 0f));
+		Alien(new Vector3(11f, 2.8f, 0f));
+		Alien(new Vector3(12.5f, 2.8f, 0f));
+		Alien(new Vector3(14f, 2.8f, 0f));
 	}
 
 	private static void Child(GameObject parent, string name, Vector3 position)
@@ -47,6 +47,7 @@ public static class LevelScene
 		return go;
 	}
 
+	// The block's type comes from its tag (BlockManager).
 	private static void Block(string tag, Vector3 position, Vector3 size)
 	{
 		GameObject block = Solid(tag, tag, "PHX_Active", position, size);
@@ -55,10 +56,13 @@ public static class LevelScene
 		block.AddComponent<Block>();
 	}
 
+	// AlienManager makes it an Alien. Its model, with the costumes and animations of the missing
+	// prefab, is a placeholder.
 	private static void Alien(Vector3 position)
 	{
 		GameObject alien = Solid("alien", "AlienTag", "PHX_Active", position, Vector3.one * 0.6f);
 		alien.AddComponent<SphereCollider>();
 		alien.AddComponent<Rigidbody>();
+		Engine.Placeholder("alien_model").transform.parent = alien.transform;
 	}
 }

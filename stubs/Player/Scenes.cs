@@ -16,6 +16,7 @@ public static class Scenes
 		Engine.BuildScene = Build;
 		Engine.PrefabScripts["Prefabs/Game_Logic/_Main"] = new Type[] { typeof(Main) };
 		PrimeMenuPrefab();
+		Prefabs.Prime();
 	}
 
 	// What the menu's missing prefab holds where the code counts, lays out or hits its children:
@@ -67,6 +68,7 @@ public static class Scenes
 		else
 		{
 			LevelScene.Build();
+			CutScenes.Build(scene);
 		}
 	}
 
