@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Plays the game's sound effects, voices and music themes. Only the members the scripts call
-/// are declared; their behaviour is still to be written.
+/// Plays the game's sound effects, voices and music themes. Each sound has its own AudioSource
+/// on this object, made on first use with the clip Resources/Sounds/(the sound's name); the
+/// themes share one more source, with the clips of Resources/Music. m_SoundOnOff silences the
+/// sounds and m_MusicOnOff the themes; InfoManager sets both from the options.
 /// </summary>
 public class SfxManager : MonoBehaviour
 {
@@ -149,10 +152,21 @@ public class SfxManager : MonoBehaviour
 		TS_AlienComment_1_1a_ru = TS_AlienComment_1a_ru + 127,
 	}
 
+	// Levels per episode: a level plays its episode's theme
+	private const int LEVELS_PER_EPISODE = 15;
+
 	private static SfxManager m_Singleton;
 
-	public int m_MusicOnOff;
-	public int m_SoundOnOff;
+	// On, as the options are at the first start
+	public int m_MusicOnOff = 1;
+	public int m_SoundOnOff = 1;
+
+	private Dictionary<Sounds, AudioSource> m_Sources = new Dictionary<Sounds, AudioSource>();
+	// Sounds waiting to be played, with the Time.time when they are due
+	private List<KeyValuePair<Sounds, float>> m_DelayedSounds = new List<KeyValuePair<Sounds, float>>();
+	// The looping sounds of the level's objects, stopped together when the level ends
+	private List<Sounds> m_HandlingList = new List<Sounds>();
+	private AudioSource m_Theme;
 
 	public static SfxManager GetInstance()
 	{
@@ -160,65 +174,174 @@ public class SfxManager : MonoBehaviour
 		{
 			GameObject obj = new GameObject("#SfxManager");
 			m_Singleton = obj.AddComponent<SfxManager>();
+			m_Singleton.Init();
 		}
 		return m_Singleton;
 	}
 
+	/// <summary>
+	/// Makes the themes' source once. The manager lives through scene loads, so the theme that
+	/// the loading screen starts goes on in the level.
+	/// </summary>
 	public void Init()
 	{
+		if (m_Theme != null)
+		{
+			return;
+		}
+		DontDestroyOnLoad(gameObject);
+		m_Theme = gameObject.AddComponent<AudioSource>();
 	}
 
+	private void Update()
+	{
+		// The delayed sounds that are due, in the order they came
+		int i = 0;
+		while (i < m_DelayedSounds.Count)
+		{
+			if (m_DelayedSounds[i].Value <= Time.time)
+			{
+				Sounds sound = m_DelayedSounds[i].Key;
+				m_DelayedSounds.RemoveAt(i);
+				Play(sound);
+			}
+			else
+			{
+				i++;
+			}
+		}
+
+		// A switch turned off silences what still plays, the loops too
+		if (m_MusicOnOff == 0)
+		{
+			StopTheme();
+		}
+		if (m_SoundOnOff == 0)
+		{
+			foreach (AudioSource source in m_Sources.Values)
+			{
+				source.Stop();
+			}
+		}
+	}
+
+	// The sound's own source, with its clip, made on first use
+	private AudioSource GetSource(Sounds sound)
+	{
+		AudioSource source;
+		if (!m_Sources.TryGetValue(sound, out source))
+		{
+			source = gameObject.AddComponent<AudioSource>();
+			source.clip = (AudioClip)Resources.Load("Sounds/" + sound, typeof(AudioClip));
+			m_Sources[sound] = source;
+		}
+		return source;
+	}
+
+	/// <summary>
+	/// Plays the sound from its start, at that volume and pitch.
+	/// </summary>
 	public void Play(Sounds sound, float volume = 1f, float addPitch = 0.8f)
 	{
+		if (m_SoundOnOff == 0 || sound == Sounds.TS_Invalid)
+		{
+			return;
+		}
+		AudioSource source = GetSource(sound);
+		source.volume = volume;
+		source.pitch = addPitch;
+		source.Play();
 	}
 
+	/// <summary>
+	/// Plays the sound once delay seconds of game time have passed.
+	/// </summary>
 	public void PlayDelayedSound(Sounds sound, float delay)
 	{
+		m_DelayedSounds.Add(new KeyValuePair<Sounds, float>(sound, Time.time + delay));
 	}
 
 	public void Stop(Sounds sound)
 	{
+		AudioSource source;
+		if (m_Sources.TryGetValue(sound, out source))
+		{
+			source.Stop();
+		}
 	}
 
 	public void Loop(Sounds sound, bool loop)
 	{
+		GetSource(sound).loop = loop;
 	}
 
 	public void SetVolume(Sounds sound, float volume)
 	{
+		GetSource(sound).volume = volume;
 	}
 
 	public bool IsPlaying(Sounds sound)
 	{
-		return false;
+		AudioSource source;
+		return m_Sources.TryGetValue(sound, out source) && source.isPlaying;
 	}
 
 	public void AddSfxToHandlingList(Sounds sound)
 	{
+		if (!m_HandlingList.Contains(sound))
+		{
+			m_HandlingList.Add(sound);
+		}
 	}
 
 	public void StopAllSfxInHandlingList()
 	{
-	}
-
-	public void StopRewardsScreenSounds()
-	{
-	}
-
-	public Sounds GetLocalizedBuzzVoice(Sounds sound)
-	{
-		return Sounds.TS_Invalid;
+		foreach (Sounds sound in m_HandlingList)
+		{
+			Stop(sound);
+		}
+		m_HandlingList.Clear();
 	}
 
 	/// <summary>
-	/// levelIndex is -1 for the menu theme.
+	/// Stops what the reward screen plays (ScoreManager): the score counter, the alien's hint,
+	/// Buzz's waiting voices and the final theme.
+	/// </summary>
+	public void StopRewardsScreenSounds()
+	{
+		Stop(Sounds.TS_ScoreCounter_1a);
+		Stop(Sounds.TS_AlienHint_1a);
+		Stop(GetLocalizedBuzzVoice(Sounds.TS_Buzz_LetsSee_1a_en));
+		Stop(GetLocalizedBuzzVoice(Sounds.TS_Buzz_Where_1a_en));
+		Stop(GetLocalizedBuzzVoice(Sounds.TS_Buzz_Cough_1a_en));
+		Stop(GetLocalizedBuzzVoice(Sounds.TS_Buzz_Anyone_1a_en));
+		// The final theme is the one theme that does not loop
+		if (!m_Theme.loop)
+		{
+			StopTheme();
+		}
+	}
+
+	/// <summary>
+	/// Buzz speaks only English: there is no voice of his in another language, so every language
+	/// hears the English one.
+	/// </summary>
+	public Sounds GetLocalizedBuzzVoice(Sounds sound)
+	{
+		return sound;
+	}
+
+	/// <summary>
+	/// levelIndex is -1 for the menu theme; a level plays the theme of its episode.
 	/// </summary>
 	public void PlayTheme(int levelIndex)
 	{
+		PlayMusic(levelIndex < 0 ? "Menu" : "Episode" + (levelIndex / LEVELS_PER_EPISODE + 1), true);
 	}
 
 	public void StopTheme()
 	{
+		m_Theme.Stop();
 	}
 
 	/// <summary>
@@ -226,5 +349,23 @@ public class SfxManager : MonoBehaviour
 	/// </summary>
 	public void FinalTheme(int stars)
 	{
+		PlayMusic(stars < 0 ? "LevelFailed" : "LevelCleared", false);
+	}
+
+	// Plays a theme of Resources/Music; the same theme, still playing, goes on
+	private void PlayMusic(string name, bool loop)
+	{
+		if (m_MusicOnOff == 0)
+		{
+			return;
+		}
+		AudioClip clip = (AudioClip)Resources.Load("Music/" + name, typeof(AudioClip));
+		if (m_Theme.clip == clip && m_Theme.isPlaying)
+		{
+			return;
+		}
+		m_Theme.clip = clip;
+		m_Theme.loop = loop;
+		m_Theme.Play();
 	}
 }
