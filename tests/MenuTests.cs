@@ -32,6 +32,7 @@ public class MenuTests : GameTest
 
 		Assert.Equal(LevelSelectionManager.MenuState.MS_EPISODE_SELECT, LevelSelectionManager.GetInstance().m_MenuState);
 		Assert.Null(GameObject.Find("Intro"));
+		Assert.Contains(GameObject.Find("#SfxManager").GetComponents<AudioSource>(), source => source.clip.name == "Menu" && source.isPlaying);
 		Assert.Empty(Engine.Exceptions);
 	}
 
