@@ -78,4 +78,28 @@ public class MenuTests : GameTest
 		Assert.Equal(TouchManager.Environment.INGAME, TouchManager.GetInstance().m_Environment);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void TheLevelsMenuButtonLeadsBackToItsEpisodeAndRetryRestartsIt()
+	{
+		LevelSelectionManager menu = StartAtEpisodes();
+		Program.Tap("gui_menucastle_1");
+		Program.Wait(0.5f);
+		Program.Tap("levels/gui_menucastle_1");
+		Program.Wait(4f);
+		string level = Application.loadedLevelName;
+
+		Program.Tap("gui_retry");
+		Program.Wait(4f);
+		Assert.Equal(level, Application.loadedLevelName);
+		Assert.True(InfoManager.GetInstance().m_IsThisLevelRestarted);
+		Assert.Equal(TouchManager.Environment.INGAME, TouchManager.GetInstance().m_Environment);
+
+		Program.Tap("gui_menu");
+		Program.Wait(4f);
+		Assert.Equal("LevelSelection", Application.loadedLevelName);
+		Assert.Equal(LevelSelectionManager.MenuState.MS_LEVEL_SELECT, LevelSelectionManager.GetInstance().m_MenuState);
+		Assert.Equal(0, InfoManager.GetInstance().m_CurrentEpisode);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
