@@ -108,9 +108,11 @@ public class EpisodeTitle : MonoBehaviour
 	private void Dismiss()
 	{
 		// With a tutorial waiting, control goes to it and the usual GUI restore is left out.
+		// Only the hold on the return to play is lifted, so the tutorial's end returns to play.
 		if (m_DelayedStartCaller != null)
 		{
 			CameraManager.GetInstance().SetManualCamera(null, 0.0f);
+			CameraManager.GetInstance().DontGetInGameAfterManualCameraEnd(false);
 			m_DelayedStartCaller.DelayedStart();
 			Destroy(this.gameObject);
 			TouchManager.GetInstance().SetEpisodeTitleHandler(null);
@@ -157,5 +159,6 @@ public class EpisodeTitle : MonoBehaviour
 			case 45: m_Sound = SfxManager.Sounds.TS_Episode4_1a; break;
 			case 60: break;
 		}
+		SfxManager.GetInstance().Play(m_Sound, 1f, 0.8f);
 	}
 }
