@@ -167,9 +167,13 @@ public class ActionGUIManager : MonoBehaviour
 			ShowAiming(false, Vector2.zero, Vector3.zero);
 	}
 
+	/// <summary>
+	/// After a cut-scene: the GUI is back in play.
+	/// </summary>
 	public void UnFreeze()
 	{
 		Freeze(false);
+		ActivateGui(true);
 	}
 
 	/// <summary>

@@ -30,6 +30,22 @@ public abstract class GameTest : IDisposable
 		PlayerPrefs.FilePath = PrefsFile;
 	}
 
+	// A level's cut-scenes as a player gets past them: a tap skips the episode title, and the
+	// tutorial's button, once it shows, dismisses the tutorial.
+	public static void PastCutScenes()
+	{
+		if (GameObject.FindGameObjectWithTag("EpisodeTitleObject") != null)
+		{
+			Program.Drag(new Vector2(640f, 360f), new Vector2(640f, 360f));
+		}
+		if (GameObject.FindGameObjectWithTag("TutorialObject") != null)
+		{
+			Program.Wait(4f);
+			Program.Tap("gui_OneButton/exit");
+			Program.Wait(1f);
+		}
+	}
+
 	public void Dispose()
 	{
 		Engine.Reset();

@@ -69,6 +69,7 @@ public class MenuTests : GameTest
 		Program.Tap("levels/gui_menucastle_1");
 		Assert.Equal(TouchManager.Environment.LOADING, TouchManager.GetInstance().m_Environment);
 		Program.Wait(4f);
+		PastCutScenes();
 
 		Assert.Equal(InfoManager.GetInstance().GetLevelName(0), Application.loadedLevelName);
 		Assert.Equal(1, Application.loadedLevel);
@@ -87,12 +88,15 @@ public class MenuTests : GameTest
 		Program.Wait(0.5f);
 		Program.Tap("levels/gui_menucastle_1");
 		Program.Wait(4f);
+		PastCutScenes();
 		string level = Application.loadedLevelName;
+		GameObject main = GameObject.Find("_Main");
 
 		Program.Tap("gui_retry");
 		Program.Wait(4f);
+		PastCutScenes();
 		Assert.Equal(level, Application.loadedLevelName);
-		Assert.True(InfoManager.GetInstance().m_IsThisLevelRestarted);
+		Assert.NotEqual(main, GameObject.Find("_Main"));
 		Assert.Equal(TouchManager.Environment.INGAME, TouchManager.GetInstance().m_Environment);
 
 		Program.Tap("gui_menu");

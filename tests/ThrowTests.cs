@@ -21,6 +21,7 @@ internal static class InLevel
 		}
 		LoadingScreenManager.GetInstance().LoadLevel(n + 1);
 		Program.Wait(4f);
+		GameTest.PastCutScenes();
 		Assert.Equal(TouchManager.Environment.INGAME, TouchManager.GetInstance().m_Environment);
 		return info.GetBallCount(info.GetLevelName(n), 1);
 	}
