@@ -36,8 +36,9 @@ public class ActionGUIManager : MonoBehaviour
 		if (m_Singleton == null)
 		{
 			GameObject obj = new GameObject("#ActionGUIManager");
-			// Far from the world, so that nothing of the GUI touches the level's physics.
-			obj.transform.position = new Vector3(0f, 0f, -500f);
+			// High above the world, so that nothing of the GUI touches the level's physics, and at
+			// the depth of the popups, which the touch ray must reach.
+			obj.transform.position = new Vector3(0f, 1000f, -10f);
 			Camera cam = obj.AddComponent<Camera>();
 			cam.orthographic = true;
 			cam.orthographicSize = ORTHO_SIZE;
