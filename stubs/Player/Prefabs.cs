@@ -57,6 +57,18 @@ public static class Prefabs
 		// The achievements screen (and the score table, made from the same prefab): its close button
 		// goes to the corner by itself.
 		Gui(Template("Prefabs/Game_Logic/GUI/_GUI_SHOP/AchForeground").Find("down").Find("close_ach"), Reach);
+
+		// A level's result and fail screens, where the level's GUI camera (ActionGUIManager's, at
+		// 0, 1000, -10) looks, with the after-game buttons along their bottom.
+		foreach (string screen in new string[] { "_RewardScreen_Nov12", "_FailScreen" })
+		{
+			Transform window = Template("Prefabs/Game_Logic/GUI/_GUI_REWARD/" + screen);
+			window.position = new Vector3(0f, 1000f, 0f);
+			Button(window, "buttonPrev_envelope", -4.5f, -3.5f, 2.5f, 1f, Reach);
+			Button(window, "buttonMenu_envelope", -1.5f, -3.5f, 2.5f, 1f, Reach);
+			Button(window, "buttonNext_envelope", 1.5f, -3.5f, 2.5f, 1f, Reach);
+			Button(window, "buttonSkip_envelope", 4.5f, -3.5f, 2.5f, 1f, Reach);
+		}
 	}
 
 	private static Transform Template(string path)
