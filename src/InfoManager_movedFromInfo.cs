@@ -285,6 +285,7 @@ public partial class InfoManager : MonoBehaviour
 		}
 		
 		if (newStars && CheckIfUnlockEpisode(QickCountAllStar(), -1f) > 0) { // final check for episode unlock..
+			ScoreManager.GetInstance().ShowNewEpisodePopupAfterAnimationDone();
 		}
 		if (oracle) { // 3 stars reached
 			m_Achievements.CheckForPerfectOneAch(m_CurrentEpisode);

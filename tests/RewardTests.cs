@@ -149,6 +149,10 @@ public class RewardTests : GameTest
 
 		End(3, 0, 1, false);
 		Assert.True(InfoManager.GetInstance().IsEpisodeUnlocked(1));
+		// The reward screen tells of the new episode first.
+		Assert.Equal(PopupManager.PopupWindow.OK_POPUP, PopupManager.GetInstance().m_CurrentWindow);
+		Program.Tap("popupOneButton/exit");
+		Program.Wait(1f);
 		Tap("_RewardScreen_Nov12(Clone)", "buttonMenu_envelope");
 
 		Transform episode = LevelSelectionManager.GetInstance().transform.Find("GUI_EpisodesSelect").GetChild(2);
