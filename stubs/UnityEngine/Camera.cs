@@ -22,7 +22,6 @@ namespace UnityEngine
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public float depth;
 		public int cullingMask = -1;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
@@ -81,11 +80,6 @@ namespace UnityEngine
 			m_AspectSet = false;
 		}
 
-		public Rect pixelRect
-		{
-			get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, pixelWidth, pixelHeight); }
-		}
-
 		public float pixelWidth { get { return rect.width * Screen.width; } }
 		public float pixelHeight { get { return rect.height * Screen.height; } }
 
@@ -128,24 +122,6 @@ namespace UnityEngine
 				w != 0f ? (position.x - rect.x * Screen.width) / w : 0f,
 				h != 0f ? (position.y - rect.y * Screen.height) / h : 0f,
 				position.z);
-		}
-
-		public Vector3 ViewportToScreenPoint(Vector3 position)
-		{
-			return new Vector3(rect.x * Screen.width + position.x * pixelWidth, rect.y * Screen.height + position.y * pixelHeight, position.z);
-		}
-
-		// From the near plane through the point: from the eye in perspective, along forward in orthographic.
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			return ViewportPointToRay(ScreenToViewportPoint(position));
-		}
-
-		public Ray ViewportPointToRay(Vector3 position)
-		{
-			Vector3 start = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-			Vector3 direction = orthographic ? transform.forward : start - transform.position;
-			return new Ray(start, direction);
 		}
 
 		// Half the view's height at distance z in front of the camera.

@@ -265,12 +265,6 @@ namespace UnityEngine
 			return new GameObject(name, true, true);
 		}
 
-		public static void SetScreenSize(int width, int height)
-		{
-			Screen.width = width;
-			Screen.height = height;
-		}
-
 		// Starts the engine over: no object or loaded asset, no pending destroy or load, time at zero.
 		public static void Reset()
 		{

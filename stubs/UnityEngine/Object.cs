@@ -18,11 +18,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return m_InstanceID;
-		}
-
 		private static bool IsNull(Object o)
 		{
 			return (object)o == null || o.m_Destroyed;

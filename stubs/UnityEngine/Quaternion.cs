@@ -108,50 +108,6 @@ namespace UnityEngine
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
 		}
 
-		// Degrees in [0, 360), inverse of Euler (Y * X * Z).
-		public Vector3 eulerAngles
-		{
-			get
-			{
-				float m00 = 1f - 2f * (y * y + z * z);
-				float m02 = 2f * (x * z + w * y);
-				float m10 = 2f * (x * y + w * z);
-				float m11 = 1f - 2f * (x * x + z * z);
-				float m12 = 2f * (y * z - w * x);
-				float m20 = 2f * (x * z - w * y);
-				float m22 = 1f - 2f * (x * x + y * y);
-				float sx = Mathf.Clamp(-m12, -1f, 1f);
-				double ex = Math.Asin(sx);
-				double ey;
-				double ez;
-				if (Math.Abs(sx) < 0.9999999f)
-				{
-					ey = Math.Atan2(m02, m22);
-					ez = Math.Atan2(m10, m11);
-				}
-				else
-				{
-					ey = Math.Atan2(-m20, m00);
-					ez = 0.0;
-				}
-				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
-			}
-		}
-
-		private static float Wrap(double radians)
-		{
-			float d = (float)(radians * (180.0 / Math.PI)) % 360f;
-			if (d < 0f)
-			{
-				d += 360f;
-			}
-			if (d >= 360f)
-			{
-				d -= 360f;
-			}
-			return d;
-		}
-
 		// (a * b) applies b first, then a.
 		public static Quaternion operator *(Quaternion a, Quaternion b)
 		{

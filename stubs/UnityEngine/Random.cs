@@ -5,11 +5,6 @@ namespace UnityEngine
 	{
 		private static System.Random s_Rng = new System.Random();
 
-		public static void InitState(int seed)
-		{
-			s_Rng = new System.Random(seed);
-		}
-
 		// Inclusive of both 0 and 1, as in Unity.
 		public static float value
 		{

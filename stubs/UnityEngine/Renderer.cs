@@ -77,26 +77,6 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The first material as it is, without making it the renderer's own (blank if none).
-		/// </summary>
-		public Material sharedMaterial
-		{
-			get
-			{
-				Material[] slots = GetSlots();
-				if ((object)slots[0] == null)
-				{
-					slots[0] = NewOwnedMaterial();
-				}
-				return slots[0];
-			}
-			set
-			{
-				GetSlots()[0] = value;
-			}
-		}
-
-		/// <summary>
 		/// The world box of the unit cube that stands in for the missing mesh.
 		/// </summary>
 		public Bounds bounds
@@ -161,7 +141,6 @@ namespace UnityEngine
 	{
 		private float m_MinSize = 0.1f;
 		private float m_MaxSize = 0.1f;
-		private bool m_Emit = true;
 
 		public ParticleEmitter()
 		{
@@ -177,12 +156,6 @@ namespace UnityEngine
 		{
 			get { return m_MaxSize; }
 			set { m_MaxSize = value; }
-		}
-
-		public bool emit
-		{
-			get { return m_Emit; }
-			set { m_Emit = value; }
 		}
 	}
 }

@@ -65,7 +65,6 @@ namespace UnityEngine
 	public sealed class LightmapData
 	{
 		private Texture2D m_LightmapFar;
-		private Texture2D m_LightmapNear;
 
 		public LightmapData()
 		{
@@ -75,12 +74,6 @@ namespace UnityEngine
 		{
 			get { return m_LightmapFar; }
 			set { m_LightmapFar = value; }
-		}
-
-		public Texture2D lightmapNear
-		{
-			get { return m_LightmapNear; }
-			set { m_LightmapNear = value; }
 		}
 	}
 
