@@ -44,8 +44,6 @@ namespace UnityEngine
 		// The pairs of colliders that touched at the end of the previous step.
 		private static HashSet<Pair> s_Touching = new HashSet<Pair>();
 
-		public const int DefaultRaycastLayers = ~(1 << 2);
-
 		public static Vector3 gravity
 		{
 			get { return s_Gravity; }
@@ -55,13 +53,13 @@ namespace UnityEngine
 		// The length of the last step (1/60 before the first), used by AddForce.
 		internal static float StepTime { get { return s_StepTime; } }
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
 		}
 
 		// The nearest collider hit within the distance; as in Unity, one that holds the origin is not hit.
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
 			float best = float.PositiveInfinity;

@@ -44,7 +44,6 @@ namespace UnityEngine
 			{
 				TextAsset text = new TextAsset();
 				text.name = Path.GetFileName(path);
-				text.bytes = File.ReadAllBytes(file);
 				text.text = File.ReadAllText(file);
 				return text;
 			}
@@ -75,6 +74,5 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
 	}
 }
