@@ -7,10 +7,7 @@ public class MenuTests : GameTest
 {
 	private LevelSelectionManager StartAtEpisodes()
 	{
-		Program.Start(PrefsFile);
-		Program.Wait(0.5f);
-		Program.Tap("intro_logo_button");
-		Program.Wait(0.5f);
+		AtMenu.Start(PrefsFile);
 		return LevelSelectionManager.GetInstance();
 	}
 

@@ -9,10 +9,7 @@ public class RewardTests : GameTest
 	// level 14 neither.
 	private void Enter(int index)
 	{
-		Program.Start(PrefsFile);
-		Program.Wait(0.5f);
-		Program.Tap("intro_logo_button");
-		Program.Wait(0.5f);
+		AtMenu.Start(PrefsFile);
 		LoadingScreenManager.GetInstance().LoadLevel(index + 1);
 		Program.Wait(6f);
 	}
