@@ -34,6 +34,7 @@ public class BallPowerTests : GameTest
 		Program.Wait(1.5f);
 		Assert.Equal(Block.BlockType.BLOCK_GLASS, post.m_MyType);
 		Assert.True(ball == null);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]

@@ -48,8 +48,10 @@ public abstract class GameTest : IDisposable
 
 	public void Dispose()
 	{
+		string thrown = string.Join("\n", Engine.Exceptions);
 		Engine.Reset();
 		PlayerPrefs.FilePath = null;
 		Directory.Delete(m_Folder, true);
+		Assert.Equal("", thrown);
 	}
 }

@@ -51,6 +51,7 @@ public static class LevelScene
 	private static void Block(string tag, Vector3 position, Vector3 size)
 	{
 		GameObject block = Solid(tag, tag, "PHX_Active", position, size);
+		block.AddComponent<MeshRenderer>();
 		block.AddComponent<BoxCollider>();
 		block.AddComponent<Rigidbody>();
 		block.AddComponent<Block>();
