@@ -97,32 +97,19 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public Texture()
-		{
-		}
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D()
-		{
-		}
 	}
 
 	public class PhysicMaterial : Object
 	{
-		public PhysicMaterial()
-		{
-		}
 	}
 
 	public class TextMesh : Component
 	{
 		private string m_Text = "";
-
-		public TextMesh()
-		{
-		}
 
 		public string text
 		{

@@ -19,10 +19,6 @@ namespace UnityEngine
 		// original, so the clone knows to take its own array before changing it.
 		private Renderer m_MaterialsOwner;
 
-		public Renderer()
-		{
-		}
-
 		public bool enabled
 		{
 			get { return m_Enabled; }
@@ -125,26 +121,16 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer
 	{
-		public MeshRenderer()
-		{
-		}
 	}
 
 	public class ParticleRenderer : Renderer
 	{
-		public ParticleRenderer()
-		{
-		}
 	}
 
 	public class ParticleEmitter : Component
 	{
 		private float m_MinSize = 0.1f;
 		private float m_MaxSize = 0.1f;
-
-		public ParticleEmitter()
-		{
-		}
 
 		public float minSize
 		{

@@ -66,10 +66,6 @@ namespace UnityEngine
 	{
 		private Texture2D m_LightmapFar;
 
-		public LightmapData()
-		{
-		}
-
 		public Texture2D lightmapFar
 		{
 			get { return m_LightmapFar; }
@@ -155,10 +151,6 @@ namespace UnityEngine
 	public sealed class GUIStyleState
 	{
 		private Color m_TextColor;
-
-		public GUIStyleState()
-		{
-		}
 
 		public Color textColor
 		{
