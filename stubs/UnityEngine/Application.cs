@@ -12,8 +12,10 @@ namespace UnityEngine
 		public static int loadedLevel { get; internal set; }
 		public static int targetFrameRate { get; set; } = -1;
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
-		// Settable here (not in Unity) so that the host or a test can play the phone's language.
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static SystemLanguage systemLanguage
+		{
+			get { return SystemLanguage.English; }
+		}
 
 		// Loaded at the end of the frame; the operation is done from the next frame on.
 		public static AsyncOperation LoadLevelAsync(string levelName)
