@@ -37,11 +37,6 @@ namespace UnityEngine
 	public class AsyncOperation
 	{
 		public bool isDone { get; internal set; }
-
-		public float progress
-		{
-			get { return isDone ? 1f : 0f; }
-		}
 	}
 
 	// Kept in a file, as on a phone, so progress outlives a restart.
