@@ -58,8 +58,9 @@ public class MenuTests : GameTest
 		LevelSelectionManager menu = StartAtEpisodes();
 		Program.Tap("gui_menucastle_1");
 		Program.Wait(0.5f);
-		Vector3 locked = InfoManager.GetInstance().GetOrthoCam().WorldToScreenPoint(Castle(menu, 1).position);
-		Program.Drag(locked, locked);
+		// The locked level shows its lock, which answers with the lock sound.
+		Program.Tap("levels/gui_menucastle_2/gui_stage_locked");
+		Assert.Contains(GameObject.Find("#SfxManager").GetComponents<AudioSource>(), source => source.clip.name == "TS_LevelUnlocked_1a" && source.isPlaying);
 		Program.Wait(2f);
 		Assert.Equal("LevelSelection", Application.loadedLevelName);
 

@@ -38,11 +38,13 @@ public class PopupTests : GameTest
 		Transform rows = GameObject.Find("AchMenu").transform.Find("_DimmScreen");
 		// A row for each achievement with a target: all but four.
 		Assert.Equal((int)Achievments.bigEvent.LAST_EVENT - 4, rows.childCount);
-		Transform glass = rows.Find("AchOneRow_" + (int)Achievments.bigEvent.GLASS_BREAK);
+		// The rows show under the hidden list layer, each with its texts.
+		Transform glass = GameObject.Find("AchOneRow_" + (int)Achievments.bigEvent.GLASS_BREAK).transform;
+		Assert.True(glass.Find("W_GLASS BREAKER").gameObject.active);
 		Assert.True(glass.Find("gui_checked").gameObject.active);
 		Assert.False(glass.Find("gui_unchecked").gameObject.active);
-		Assert.NotNull(rows.Find("AchOneRow_" + (int)Achievments.bigEvent.ORACLE).Find("W_1/5"));
-		Assert.NotNull(rows.Find("AchOneRow_" + (int)Achievments.bigEvent.TRIER).Find("W_0/200"));
+		Assert.True(GameObject.Find("AchOneRow_" + (int)Achievments.bigEvent.ORACLE).transform.Find("W_1/5").gameObject.active);
+		Assert.True(GameObject.Find("AchOneRow_" + (int)Achievments.bigEvent.TRIER).transform.Find("W_0/200").gameObject.active);
 		AtMenu.Tap("close_ach");
 		Assert.Equal(TouchManager.Environment.LEVEL_SELECTION, AtMenu.Touches);
 		Assert.Empty(Engine.Exceptions);

@@ -21,7 +21,8 @@ public static class Scenes
 
 	// What the menu's missing prefab holds where the code counts, lays out or hits its children:
 	// the episode panels (a leading one, six episodes, the coming-soon one), each with a picture
-	// to tap, and one screen below them the 15 level castles of an episode, and the back button.
+	// to tap, and one screen below them the 15 level castles of an episode with their locks, and the
+	// back button.
 	private static void PrimeMenuPrefab()
 	{
 		Transform menu = ((GameObject)Resources.Load("Prefabs/Game_Logic/_LevelSelection4", typeof(GameObject))).transform;
@@ -39,6 +40,7 @@ public static class Scenes
 			Transform castle = levels.Find("gui_menucastle_" + (i + 1));
 			castle.localPosition = new Vector3(-6f + 3f * (i % 5), 2.5f - 2.5f * (i / 5), 0f);
 			Gui(castle, Vector3.one);
+			Gui(castle.Find("gui_stage_locked"), Vector3.one);
 		}
 		Gui(levelSelect.Find("_gui_episodes_back"), Vector3.one * 0.1f);
 	}

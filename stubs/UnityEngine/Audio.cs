@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: AudioSource and AudioClip.
-// Nothing is heard: a source only keeps its state. A playing source stops by itself once its
-// clip's length, divided by the pitch, has passed in unscaled time since Play, unless it loops.
+// Nothing is heard: a source keeps its state, and each clip that starts prints its name. A playing
+// source stops by itself once its clip's length, divided by the pitch, has passed in unscaled time
+// since Play, unless it loops.
 
 namespace UnityEngine
 {
@@ -48,11 +49,16 @@ namespace UnityEngine
 			}
 		}
 
-		// Starts the clip from its beginning; without a clip nothing plays.
+		// Starts the clip from its beginning, and prints its name in place of the sound; without a
+		// clip nothing plays.
 		public void Play()
 		{
 			m_Playing = m_Clip != null;
 			m_PlayTime = Time.realtimeSinceStartup;
+			if (m_Playing)
+			{
+				System.Console.WriteLine("[Audio] " + m_Clip.name);
+			}
 		}
 
 		public void Stop()

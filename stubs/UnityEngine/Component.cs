@@ -53,13 +53,9 @@ namespace UnityEngine
 
 		private static void Collect<T>(Transform t, List<T> found) where T : Component
 		{
-			if (!t.gameObject.activeInHierarchy)
-			{
-				return;
-			}
 			foreach (Component c in t.gameObject.m_Components)
 			{
-				if (c is T typed)
+				if (c is T typed && t.gameObject.m_Active)
 				{
 					found.Add(typed);
 				}

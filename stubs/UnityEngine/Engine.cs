@@ -37,7 +37,7 @@ namespace UnityEngine
 			List<GameObject> found = new List<GameObject>();
 			foreach (GameObject go in s_Objects)
 			{
-				if (!go.m_Destroyed && go.activeInHierarchy)
+				if (!go.m_Destroyed && go.m_Active)
 				{
 					found.Add(go);
 				}
@@ -72,13 +72,16 @@ namespace UnityEngine
 
 		internal static void AwakeTree(Transform t)
 		{
-			if (!t.gameObject.m_InScene || !t.gameObject.m_Active)
+			if (!t.gameObject.m_InScene)
 			{
 				return;
 			}
 			foreach (Component c in t.gameObject.m_Components.ToArray())
 			{
-				Awake(c);
+				if (t.gameObject.m_Active)
+				{
+					Awake(c);
+				}
 			}
 			foreach (Transform child in t.m_Children.ToArray())
 			{
@@ -211,7 +214,7 @@ namespace UnityEngine
 			while (started);
 			foreach (MonoBehaviour mb in behaviours)
 			{
-				if (mb.enabled && mb.m_Started && !mb.m_Destroyed && mb.gameObject.activeInHierarchy)
+				if (mb.enabled && mb.m_Started && !mb.m_Destroyed && mb.gameObject.m_Active)
 				{
 					Call(mb, "Update", null);
 				}

@@ -57,32 +57,17 @@ namespace UnityEngine
 			get { return this; }
 		}
 
-		// The Unity 3 flag: the object's own state. Its children get no messages while it is off.
+		// The Unity 3 flag: the object's own state, which neither changes nor hides its children.
 		public bool active
 		{
 			get { return m_Active; }
 			set
 			{
 				m_Active = value;
-				if (value && activeInHierarchy)
+				if (value)
 				{
 					Engine.AwakeTree(m_Transform);
 				}
-			}
-		}
-
-		internal bool activeInHierarchy
-		{
-			get
-			{
-				for (Transform t = m_Transform; t != null; t = t.parent)
-				{
-					if (!t.gameObject.m_Active)
-					{
-						return false;
-					}
-				}
-				return true;
 			}
 		}
 
@@ -146,7 +131,7 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
-			if (m_InScene && activeInHierarchy)
+			if (m_InScene && m_Active)
 			{
 				Engine.Awake(c);
 			}
@@ -213,10 +198,7 @@ namespace UnityEngine
 					c.AfterClone();
 				}
 			}
-			if (clone.activeInHierarchy)
-			{
-				Engine.AwakeTree(clone.transform);
-			}
+			Engine.AwakeTree(clone.transform);
 			return clone;
 		}
 

@@ -91,7 +91,7 @@ namespace UnityEngine
 				position = worldPosition;
 				rotation = worldRotation;
 				m_LocalScale = value == null ? worldScale : Divide(worldScale, value.lossyScale);
-				if (value != null && gameObject.activeInHierarchy)
+				if (value != null)
 				{
 					Engine.AwakeTree(this);
 				}
@@ -158,7 +158,7 @@ namespace UnityEngine
 		{
 			GameObject child = new GameObject(name, gameObject.m_InScene, true);
 			child.transform.SetParentRaw(this);
-			if (gameObject.m_InScene && child.activeInHierarchy)
+			if (gameObject.m_InScene && child.m_Active)
 			{
 				Engine.AwakeTree(child.transform);
 			}
