@@ -77,29 +77,20 @@ public class PopupTests : GameTest
 	[Fact]
 	public void ALockedEpisodeOffersItsPurchaseWhichStaysUnpaidAndTheTestButtonOpensAll()
 	{
+		// The phone's store has sent each product's data once the game started.
 		InfoManager info = AtMenu.Start(PrefsFile);
-		BurstlyBinding.InitPurchases();
 		string product = BurstlyBinding.m_Purchases[(int)BurstlyBinding.Purchases.UnlockEpisode02];
-		// The store's answer to the price query, through the game's own receivers.
-		info.ProductCallbackName(product);
-		info.ProductCallbackValue("0.99 USD");
-		try
-		{
-			Swipe(Right, Left);
-			AtMenu.Tap("gui_menucastle_2/Picture");
-			Assert.Equal(PopupManager.PopupWindow.HINT_ABOUT_RESTORE, AtMenu.Window);
-			AtMenu.Tap("popupOneButton/confirm");
-			Assert.Equal(PopupManager.PopupWindow.UNLOCK_EP_2, AtMenu.Window);
-			string printed = AtMenu.Printed(() => AtMenu.Tap("gui_messagebox_buyF/confirm"));
-			Assert.Contains(".Call oneTimePurchase(" + product + ")", printed);
-			Program.Wait(2f);
-			Assert.Equal(PopupManager.PopupWindow.NO_WINDOW, AtMenu.Window);
-			Assert.False(info.IsEpisodeUnlocked(1));
-		}
-		finally
-		{
-			BurstlyBinding.m_Prices[(int)BurstlyBinding.Purchases.UnlockEpisode02] = string.Empty;
-		}
+		Swipe(Right, Left);
+		AtMenu.Tap("gui_menucastle_2/Picture");
+		Assert.Equal(PopupManager.PopupWindow.HINT_ABOUT_RESTORE, AtMenu.Window);
+		AtMenu.Tap("popupOneButton/confirm");
+		Assert.Equal(PopupManager.PopupWindow.UNLOCK_EP_2, AtMenu.Window);
+		Assert.NotNull(GameObject.Find("gui_messagebox_buyF/confirm/W_EUR 0.99"));
+		string printed = AtMenu.Printed(() => AtMenu.Tap("gui_messagebox_buyF/confirm"));
+		Assert.Contains(".Call oneTimePurchase(" + product + ")", printed);
+		Program.Wait(2f);
+		Assert.Equal(PopupManager.PopupWindow.NO_WINDOW, AtMenu.Window);
+		Assert.False(info.IsEpisodeUnlocked(1));
 
 		Swipe(Left, Right);
 		Swipe(Left, Right);
@@ -113,6 +104,8 @@ public class PopupTests : GameTest
 	public void WithoutAPriceTheOfferWaitsThenTellsOfNoConnection()
 	{
 		InfoManager info = AtMenu.Start(PrefsFile);
+		// The store's data has not come.
+		BurstlyBinding.m_Prices[(int)BurstlyBinding.Purchases.UnlockEpisode02] = string.Empty;
 		Swipe(Right, Left);
 		AtMenu.Tap("gui_menucastle_2/Picture");
 		AtMenu.Tap("popupOneButton/confirm");

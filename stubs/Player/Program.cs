@@ -34,13 +34,15 @@ public static class Program
 		return 0;
 	}
 
-	// The phone starts the game: the scene list, the prefs file, the first scene and its first frame.
+	// The phone starts the game: the scene list, the prefs file, the first scene and its first frame;
+	// then its store sends the products' data.
 	public static void Start(string prefsFile)
 	{
 		PlayerPrefs.FilePath = prefsFile;
 		Scenes.Register();
 		Engine.LoadScene(Engine.Scenes[0]);
 		Engine.Frame(FrameTime);
+		Store.SendProducts();
 	}
 
 	public static void Quit()

@@ -7,7 +7,8 @@
 // the answer (an instance of the class for "getInstance", else "<class>.<member>"), any other
 // return type gives default(T), a void call does nothing more.
 // Billing answers unpaid: a purchase never completes and a restore finds nothing, because nothing
-// here ever calls back into the game.
+// here ever calls back into the game; the store's product data comes from the host
+// (stubs/Player/Store.cs).
 using System;
 using System.Globalization;
 using System.Text;

@@ -110,6 +110,17 @@ namespace UnityEngine
 			}
 		}
 
+		// What the phone's Java side sends through UnitySendMessage: a message with a text to the
+		// named object.
+		public static void UnitySendMessage(string objectName, string message, string text)
+		{
+			GameObject target = GameObject.Find(objectName);
+			if (target != null)
+			{
+				SendMessage(target, message, text);
+			}
+		}
+
 		private static void Call(MonoBehaviour target, string message, object argument)
 		{
 			MethodInfo method = FindMessage(target.GetType(), message, argument != null);
