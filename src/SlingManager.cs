@@ -113,7 +113,7 @@ public class SlingManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The velocity the loaded ball would leave the hand with, as Ball.Shoot gives it.
+	/// The velocity the loaded ball would leave the hand with, as its path starts.
 	/// </summary>
 	private Vector3 GetThrowVelocity(Vector3 direction, float force)
 	{
@@ -148,18 +148,21 @@ public class SlingManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Throws the loaded ball from Buzz's hand; returns it, or null when there was none.
+	/// Throws the loaded ball from Buzz's hand along the compass's path, which Ball.Strike flies;
+	/// returns it, or null when there was none.
 	/// </summary>
 	public Ball Throw(Vector3 direction, float force)
 	{
 		if (!CanThrow())
 			return null;
+		Aim(direction, force);
+		Vector3 velocity = GetThrowVelocity(direction, force);
 		Ball ball = m_Ball;
 		m_Ball = null;
 		StopAiming();
-		ball.Shoot(ball.transform.position, direction, force);
+		ball.Strike(m_Path, m_Path[ELEMENT_COUNT - 1], null);
 		ScoreManager.GetInstance().BallWasShooted();
-		Debug.Log(" " + ball.m_BallType + " thrown at " + ball.rigidbody.velocity + "; at:" + Time.time);
+		Debug.Log(" " + ball.m_BallType + " thrown at " + velocity + "; at:" + Time.time);
 		return ball;
 	}
 

@@ -18,6 +18,7 @@ public class Train : MonoBehaviour
 			return;
 		}
 		m_StartTime = Time.time;
+		Debug.Log(" train " + name + " starts at " + transform.position + "; at:" + Time.time);
 		GUI_BallCounter.GetInstance().IngameActivity(TRAIN_RUN_TIME);
 		if (animation != null)
 		{

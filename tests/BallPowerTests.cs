@@ -42,7 +42,7 @@ public class BallPowerTests : GameTest
 	{
 		InLevel.Enter(PrefsFile, InfoManager.BallType.TYPE_BombBall);
 		Ball ball = InLevel.Throw(InLevel.PullFrom, InLevel.PullFrom + new Vector2(-80f, -80f));
-		Program.Wait(4f);
+		Program.Wait(5f);
 		Assert.NotNull(GameObject.Find("FX_ExplosionStreaks(Clone)"));
 		Assert.True(ball == null);
 		Assert.False(ActionGUIManager.GetInstance().IsActionReady());

@@ -3,7 +3,8 @@ using Xunit;
 
 // The second level (three balls; no episode title, no tutorial) with the host's layout: two wooden
 // posts under a glass plank, an alien at each end of the plank (x 11 and 14) and one in its
-// middle (x 12.5).
+// middle (x 12.5); on the ground before them a train (x 3.5), a glass cage with Jessie (x 5.5)
+// and a bomb (x 8.5), and a pipe high above (x 9.5).
 internal static class LayoutLevel
 {
 	// From the menu through the loading screen, as a tap on the level does; touches work there.
@@ -27,7 +28,13 @@ internal static class LayoutLevel
 	// A pull down and left: the ball flies up and right onto the plank.
 	public static void ThrowAtThePlank()
 	{
-		Program.Drag(new Vector2(640f, 360f), new Vector2(478f, 301f));
+		Throw(new Vector2(478f, 301f));
+	}
+
+	// A pull from the screen's centre to the point.
+	public static void Throw(Vector2 to)
+	{
+		Program.Drag(new Vector2(640f, 360f), to);
 	}
 
 	public static GameObject Box(string tag, Vector3 position, float size)
@@ -61,13 +68,13 @@ public class HitTests : GameTest
 		{
 			Engine.Frame(Program.FrameTime);
 		}
-		int left = LayoutLevel.Aliens();
-		Assert.True(left < 3);
 		Assert.Null(GameObject.Find("Block_Glass"));
 		Assert.Equal(2, GameObject.FindGameObjectsWithTag("Block_Wood").Length);
 		Assert.NotNull(GameObject.Find("W_25"));
 		Assert.NotNull(GameObject.Find("W_500"));
 		Program.Wait(0.05f);
+		int left = LayoutLevel.Aliens();
+		Assert.True(left < 3);
 		Assert.NotNull(GameObject.Find("W_" + (25 + 500 * (3 - left)).ToString("00000")));
 		Assert.NotNull(GameObject.Find("#GUI_AlienManager").transform.Find("W_" + left));
 
@@ -86,7 +93,7 @@ public class HitTests : GameTest
 		{
 			for (int i = 0; i < 4; i++)
 			{
-				blocks[i] = LayoutLevel.Box(tags[i], new Vector3(2f + 2f * i, 1.5f, 0f), 0.5f);
+				blocks[i] = LayoutLevel.Box(tags[i], new Vector3(14.75f + 0.7f * i, 1.5f, 0f), 0.5f);
 				blocks[i].AddComponent<Block>();
 			}
 		});
@@ -153,23 +160,90 @@ public class HitTests : GameTest
 	}
 
 	[Fact]
-	public void ABallSetsOffABombWhoseBlastKillsTheAliensItReaches()
+	public void AThrowSetsOffTheBombWhoseBlastKillsTheAliensItReaches()
 	{
-		GameObject bomb = null;
-		LayoutLevel.Load(PrefsFile, () => bomb = LayoutLevel.Box("BombTag", new Vector3(8.5f, 0.5f, 0f), 1f));
-		Program.Wait(3f);
-		Ball ball = BallManager.GetInstance().AddBall(InfoManager.BallType.TYPE_Normal, false);
-		ball.Shoot(new Vector3(8.5f, 1.6f, 0f), Vector3.down, 0.3f);
-		for (int i = 0; i < 60 && LayoutLevel.Aliens() == 3; i++)
+		LayoutLevel.Enter(PrefsFile);
+		GameObject bomb = GameObject.FindGameObjectWithTag("BombTag");
+		// A lob that comes down on the bomb, between the cage and the tower.
+		LayoutLevel.Throw(new Vector2(580f, 210f));
+		for (int i = 0; i < 240 && LayoutLevel.Aliens() == 3; i++)
 		{
 			Engine.Frame(Program.FrameTime);
 		}
 		// The blast reaches 3 bomb sizes: the alien at x 11, not those at 12.5 and 14.
 		Assert.Equal(2, LayoutLevel.Aliens());
 		Assert.All(GameObject.FindGameObjectsWithTag("AlienTag"), a => Assert.True(a.transform.position.x > 12f));
-		Assert.True(bomb);
+		Assert.True(bomb && bomb.collider.isTrigger);
 		Program.Wait(0.2f);
 		Assert.False(bomb);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ABallIntoThePipesInletLeavesFromItsOutletDownTowardTheTower()
+	{
+		LayoutLevel.Enter(PrefsFile);
+		Transform outlet = GameObject.Find("pipe_out").transform;
+		Ball ball = SlingManager.GetInstance().GetLoadedBall();
+		// A high throw, into the inlet on the pipe's left.
+		LayoutLevel.Throw(new Vector2(520f, 200f));
+		for (int i = 0; i < 120 && ball.transform.position.x < outlet.position.x; i++)
+		{
+			Engine.Frame(Program.FrameTime);
+		}
+		Assert.True(ball.transform.position.y < outlet.position.y);
+		Assert.True(ball.rigidbody.velocity.x > 1f && ball.rigidbody.velocity.y < -1f);
+	}
+
+	[Fact]
+	public void AHitOnTheCagePlaysItsSoundBreaksItAndFreesJessie()
+	{
+		LayoutLevel.Enter(PrefsFile);
+		GameObject cage = GameObject.Find("cage");
+		Transform jessie = cage.transform.Find("jessie");
+		LayoutLevel.Throw(new Vector2(560f, 310f));
+		for (int i = 0; i < 120 && cage; i++)
+		{
+			Engine.Frame(Program.FrameTime);
+		}
+		Assert.False(cage);
+		// Jessie stays where she stood.
+		Assert.True(jessie && jessie.parent == null && jessie.position == new Vector3(5.5f, 0.5f, 0f));
+		Assert.Contains(GameObject.Find("#SfxManager").GetComponents<AudioSource>(), source => source.clip.name == "TS_MetalImpact_1a" && source.isPlaying);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ATrainStartsOffWhenABallsPathReachesIt()
+	{
+		LayoutLevel.Enter(PrefsFile);
+		Transform train = GameObject.Find("train").transform;
+		LayoutLevel.Throw(new Vector2(600f, 280f));
+		Program.Wait(3f);
+		// Along its rails, into the scene.
+		Assert.True(train.position.z > 1f && train.position.x == 3.5f);
+	}
+
+	[Fact]
+	public void TheFilmGrainRunsInTheLastEpisodesLevelsAlone()
+	{
+		LayoutLevel.Enter(PrefsFile);
+		Assert.Empty(Object.FindObjectsOfType(typeof(DustAndScratches)));
+
+		InfoManager.GetInstance().SetCurrentEpisode(5);
+		LoadingScreenManager.GetInstance().LoadLevel(76);
+		Program.Wait(6f);
+		Transform overlay = ((DustAndScratches)Object.FindObjectsOfType(typeof(DustAndScratches))[0]).transform;
+		Assert.True(overlay.Find("vignette").gameObject.active && overlay.Find("noise").gameObject.active);
+		// Its dust comes and goes.
+		int shown = 0, hidden = 0;
+		for (int i = 0; i < 30; i++)
+		{
+			Engine.Frame(Program.FrameTime);
+			bool dust = overlay.Find("dust_1").gameObject.active;
+			shown += dust ? 1 : 0;
+			hidden += dust ? 0 : 1;
+		}
+		Assert.True(shown > 0 && hidden > 0);
 	}
 }

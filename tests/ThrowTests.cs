@@ -61,12 +61,14 @@ public class ThrowTests : GameTest
 		Vector3 radar = Camera.main.WorldToScreenPoint(BuzzManager.GetInstance().GetPosition()) - gui.WorldToScreenPoint(GameObject.Find("gui_aiming_radar(Clone)").transform.position);
 		Assert.True(new Vector2(radar.x, radar.y).magnitude < 1f);
 
+		Vector3 start = ball.transform.position;
 		InLevel.Touch(InLevel.ShortPullTo, TouchPhase.Ended);
 		Assert.Equal(Ball.BallState.STATE_SHOT, ball.m_BallState);
-		Vector3 v = ball.rigidbody.velocity;
-		Assert.True(v.x > 2f && Mathf.Abs(v.y / v.x - 1.05f) < 0.05f);
 		Assert.Null(GameObject.Find("gui_aiming_radar(Clone)"));
 		Program.Wait(0.1f);
+		// The ball flies the compass's path, up and right.
+		Vector3 d = ball.transform.position - start;
+		Assert.True(ball.rigidbody.isKinematic && d.x > 0.2f && Mathf.Abs(d.y / d.x - 1f) < 0.15f);
 		Assert.Equal(balls - 1, ScoreManager.GetInstance().GetNotUsedBalls());
 		Assert.NotNull(GameObject.Find("#GUI_BallCounter").transform.Find("W_" + (balls - 1)));
 
@@ -101,9 +103,9 @@ public class ThrowTests : GameTest
 		int balls = InLevel.Enter(PrefsFile, InfoManager.BallType.TYPE_Normal);
 		for (int i = 0; i < balls; i++)
 		{
-			// Thrown hard to the left, each ball is soon lost.
+			// Thrown hard to the left, each ball is lost when its path ends.
 			Assert.NotNull(InLevel.Throw(InLevel.PullFrom, InLevel.PullFrom + new Vector2(300f, 0f)));
-			Program.Wait(1.5f);
+			Program.Wait(3f);
 		}
 		Assert.Null(SlingManager.GetInstance().GetLoadedBall());
 		Assert.Equal(0, ScoreManager.GetInstance().GetNotUsedBalls());
