@@ -5,10 +5,10 @@ using Xunit;
 
 public class TextsTests : GameTest
 {
-	// The text of a key, as its line in the English file gives it
-	private static string FileText(string folder, string key)
+	// The text of a key, as its line in the language's file gives it
+	private static string FileText(TextsFile.lang language, string key)
 	{
-		foreach (string line in File.ReadAllLines(Path.Combine(folder, "Texts", "en.txt")))
+		foreach (string line in File.ReadAllLines(Path.Combine(Engine.ResourcesFolder, "Texts", TextsFile.GetLangIdentifier(language) + ".txt")))
 		{
 			if (line.StartsWith(key + "\t"))
 			{
@@ -19,56 +19,63 @@ public class TextsTests : GameTest
 	}
 
 	[Fact]
-	public void ScreenTextsComeFromTheFileInLettersTheyCanDraw()
+	public void ScreenTextsComeFromTheFilesInLettersTheyCanDraw()
 	{
-		InfoManager.GetInstance().Init();
-
-		Assert.Equal(FileText(Engine.ResourcesFolder, "LEVELN_NAME_0"), InfoManager.GetInstance().GetLevelCaption(0));
-		Assert.Equal(FileText(Engine.ResourcesFolder, "LEVELN_NAME_89"), InfoManager.GetInstance().GetLevelCaption(89));
-		Assert.Equal(FileText(Engine.ResourcesFolder, "EPISODE_NAME_1"), LevelSelectionManager.GetInstance().GetEpisodeHeadText(0));
-
-		// Every key has its line, in letters that TextManager.GetWord draws (lower case draws nothing)
-		foreach (StringConst.STR_KEY key in Enum.GetValues(typeof(StringConst.STR_KEY)))
-		{
-			string text = TextsFile.GetText(key);
-			Assert.Equal(FileText(Engine.ResourcesFolder, key.ToString()), text);
-			foreach (char c in text)
-			{
-				Assert.True(c == ' ' || c == '\n' || (!char.IsLower(c) && Enum.IsDefined(typeof(TextManager.Letters), (int)c)), key + ": " + c);
-			}
-		}
-	}
-
-	[Fact]
-	public void LanguageOptionSwitchesTheLanguageAndReloadsItsTexts()
-	{
-		// A Polish file of one text, beside the English one
-		string resources = Engine.ResourcesFolder;
-		string folder = Path.Combine(m_Folder, "Resources");
-		Directory.CreateDirectory(Path.Combine(folder, "Texts"));
-		File.Copy(Path.Combine(resources, "Texts", "en.txt"), Path.Combine(folder, "Texts", "en.txt"));
-		File.WriteAllText(Path.Combine(folder, "Texts", "pl.txt"), "OPTIONS\tOPCJE\n");
-		Engine.ResourcesFolder = folder;
 		InfoManager info = InfoManager.GetInstance();
+		info.Init();
+
+		Assert.Equal(FileText(TextsFile.lang.EN, "LEVELN_NAME_0"), info.GetLevelCaption(0));
+		Assert.Equal(FileText(TextsFile.lang.EN, "LEVELN_NAME_89"), info.GetLevelCaption(89));
+		Assert.Equal(FileText(TextsFile.lang.EN, "EPISODE_NAME_1"), LevelSelectionManager.GetInstance().GetEpisodeHeadText(0));
+
+		// In each of the seven languages that the options cycle, every key has its line, in letters
+		// that TextManager.GetWord draws (a to z draw nothing)
 		try
 		{
-			info.Init();
-			Assert.Equal(TextsFile.lang.EN, TextsFile.GetCurrentLang());
-			Assert.Equal(FileText(folder, "OPTIONS"), TextsFile.GetText(StringConst.STR_KEY.OPTIONS));
-
-			info.SetOption(InfoManager.OptionsMenu.LANGUAGE, (int)TextsFile.lang.PL);
-			Assert.Equal(TextsFile.lang.PL, TextsFile.GetCurrentLang());
-			Assert.Equal("OPCJE", TextsFile.GetText(StringConst.STR_KEY.OPTIONS));
-			// What the Polish file lacks is English
-			Assert.Equal(FileText(folder, "LABEL_TOTAL"), TextsFile.GetText(StringConst.STR_KEY.LABEL_TOTAL));
-
-			info.SetOption(InfoManager.OptionsMenu.LANGUAGE, (int)TextsFile.lang.EN);
-			Assert.Equal(FileText(folder, "OPTIONS"), TextsFile.GetText(StringConst.STR_KEY.OPTIONS));
+			for (TextsFile.lang language = TextsFile.lang.EN; language <= TextsFile.lang.RU; language++)
+			{
+				info.SetOption(InfoManager.OptionsMenu.LANGUAGE, (int)language);
+				foreach (StringConst.STR_KEY key in Enum.GetValues(typeof(StringConst.STR_KEY)))
+				{
+					string text = TextsFile.GetText(key);
+					Assert.Equal(FileText(language, key.ToString()), text);
+					foreach (char c in text)
+					{
+						Assert.True(c == ' ' || c == '\n' || ((c < 'a' || c > 'z') && Enum.IsDefined(typeof(TextManager.Letters), (int)c)), language + " " + key + ": " + c);
+					}
+				}
+			}
 		}
 		finally
 		{
 			info.SetOption(InfoManager.OptionsMenu.LANGUAGE, (int)TextsFile.lang.EN);
-			Engine.ResourcesFolder = resources;
 		}
+	}
+
+	[Fact]
+	public void TheLanguageButtonShowsTheNextLanguageAndTheMenuAndALevelSpeakIt()
+	{
+		AtMenu.Start(PrefsFile);
+		AtMenu.Tap("menuOptions");
+		for (TextsFile.lang language = TextsFile.lang.DE; language <= TextsFile.lang.RU; language++)
+		{
+			AtMenu.Tap("language");
+			Assert.NotNull(GameObject.Find("language/W_" + FileText(language, "LANGUAGE")));
+		}
+		AtMenu.Tap("language");
+		Assert.NotNull(GameObject.Find("language/W_ENGLISH"));
+		AtMenu.Tap("language");
+		AtMenu.Tap("gui_popup_options/confirm");
+		Assert.NotNull(GameObject.Find("W_" + FileText(TextsFile.lang.DE, "EPISODE_NAME_1")));
+
+		// Kept: a new start speaks German, and so does the first level's tutorial.
+		Program.Quit();
+		Restart();
+		AtMenu.Start(PrefsFile);
+		Assert.Equal(TextsFile.lang.DE, TextsFile.GetCurrentLang());
+		Assert.NotNull(GameObject.Find("W_" + FileText(TextsFile.lang.DE, "EPISODE_NAME_1")));
+		LoadingScreenManager.GetInstance().LoadLevel(1);
+		Program.Wait(10f);
+		Assert.NotNull(GameObject.Find("W_" + FileText(TextsFile.lang.DE, "TUTORIAL_1_1")));
 	}
 }
