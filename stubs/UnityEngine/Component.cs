@@ -53,11 +53,14 @@ namespace UnityEngine
 
 		private static void Collect<T>(Transform t, List<T> found) where T : Component
 		{
-			foreach (Component c in t.gameObject.m_Components)
+			if (t.gameObject.m_Active)
 			{
-				if (c is T typed && t.gameObject.m_Active)
+				foreach (Component c in t.gameObject.m_Components)
 				{
-					found.Add(typed);
+					if (c is T typed)
+					{
+						found.Add(typed);
+					}
 				}
 			}
 			for (int i = 0; i < t.m_Children.Count; i++)

@@ -76,9 +76,9 @@ namespace UnityEngine
 			{
 				return;
 			}
-			foreach (Component c in t.gameObject.m_Components.ToArray())
+			if (t.gameObject.m_Active)
 			{
-				if (t.gameObject.m_Active)
+				foreach (Component c in t.gameObject.m_Components.ToArray())
 				{
 					Awake(c);
 				}

@@ -158,10 +158,7 @@ namespace UnityEngine
 		{
 			GameObject child = new GameObject(name, gameObject.m_InScene, true);
 			child.transform.SetParentRaw(this);
-			if (gameObject.m_InScene && child.m_Active)
-			{
-				Engine.AwakeTree(child.transform);
-			}
+			Engine.AwakeTree(child.transform);
 			return child.transform;
 		}
 	}
