@@ -770,12 +770,12 @@ public class Achievments : MonoBehaviour {
 
 
             _screenPos.y -= _move * _koeff;
-            float _resultMove = _move * _koeff;
+            float _resultMove = 0f;
             // Keeps the last four per-move shifts, newest at index 0. Inertia is their average:
             // moves of 0.4, 0.2, 0 and 0 give 0.15 per frame.
             for (int i = m_ScreenShiftArray.Length - 1; i > 0; --i)
             {
-                _resultMove += m_ScreenShiftArray[i];
+                _resultMove += m_ScreenShiftArray[i - 1];
                 m_ScreenShiftArray[i] = m_ScreenShiftArray[i - 1];
             }
             m_ScreenShiftArray[0] = _move * _koeff;

@@ -148,10 +148,13 @@ public static class AnalyticsInterface
 
 	public static void LogAnalyticsEvent(string eventType)
 	{
-		AnalyticsInterface.m_ELVOFENAnalyticsAndroid.Call("logAnalyticsEvent", new object[]
+		if (AnalyticsInterface.m_ELVOFENAnalyticsAndroidInstance != null)
 		{
-			eventType
-		});
+			AnalyticsInterface.m_ELVOFENAnalyticsAndroidInstance.Call("logAnalyticsEvent", new object[]
+			{
+				eventType
+			});
+		}
 	}
 
 	public static void AndroidShowInterstitial(string id)
@@ -201,7 +204,7 @@ public static class AnalyticsInterface
 
 	public static void LogAnalyticsEventWithContext(string eventType, string parameters)
 	{
-		if (AnalyticsInterface.m_ELVOFENAnalyticsAndroid != null)
+		if (AnalyticsInterface.m_ELVOFENAnalyticsAndroidInstance != null)
 		{
 			AnalyticsInterface.m_ELVOFENAnalyticsAndroidInstance.Call("logAnalyticsEventWithContext", new object[]
 			{
@@ -213,7 +216,7 @@ public static class AnalyticsInterface
 
 	public static void LogAnalyticsEventWithContext2(string _event, string _details1, string _item, string _details2)
 	{
-		if (AnalyticsInterface.m_ELVOFENAnalyticsAndroid != null)
+		if (AnalyticsInterface.m_ELVOFENAnalyticsAndroidInstance != null)
 		{
 			AnalyticsInterface.m_ELVOFENAnalyticsAndroidInstance.Call("logAnalyticsEventWithContext2", new object[]
 			{

@@ -130,9 +130,9 @@ public class LevelSelectionManager : MonoBehaviour
 
     void Start()
     {
-        // A scene copy that is not the registered singleton removes itself before the shared
-        // instance is created.
-        if (!HasInstance()) //clone begone!
+        // A scene copy that is not the registered singleton removes itself, and the shared
+        // instance is created if there is none.
+        if (HasInstance() != this) //clone begone!
         {
             Destroy(gameObject);
         }
@@ -804,10 +804,10 @@ public class LevelSelectionManager : MonoBehaviour
             m_RealEpisodesPosition += delta;
 
 
-            // If this step would pass the target, snap to it so the position cannot oscillate
+            // If this step passed the target, snap to it so the position cannot oscillate
             // around the target.
             if (Vector3.Dot(m_RealEpisodesPosition - m_ActualEpisodesPosition, 
-                (m_RealEpisodesPosition + delta) - m_ActualEpisodesPosition) < 0)
+                (m_RealEpisodesPosition - delta) - m_ActualEpisodesPosition) < 0)
             {
                 m_RealEpisodesPosition = m_ActualEpisodesPosition;
             }

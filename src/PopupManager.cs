@@ -133,9 +133,9 @@ public class PopupManager : MonoBehaviour
 		}
 		return m_Singleton;
 	}
-	void Start()
+	void Awake()
 	{
-		// The delayed-popup queue exists only after Start has run.
+		// The delayed-popup queue exists as soon as the manager is made.
 		m_PopupList = new List<DelayedPopups>();
 	}
 	/// <summary>
@@ -1071,7 +1071,7 @@ public class PopupManager : MonoBehaviour
 						break;
 					case PopupWindow.EPISODE6_END:
 						{
-							InfoManager.GetInstance().ButtonPressed( InfoManager.ButtonType.Episode5EndCongrat );
+							InfoManager.GetInstance().ButtonPressed( InfoManager.ButtonType.Episode6EndCongrat );
 							BurstlyBinding.getShowBanner(BurstlyBinding.LaunchScene.PostGame, false);
 							DismissCurrentPopup();
 

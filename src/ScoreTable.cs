@@ -250,12 +250,11 @@ public class ScoreTable : MonoBehaviour {
 			
 			_pos2.y -= _shift * _power;
 			
-			var tot_inertia = _shift * _power;
+			var tot_inertia = 0f;
 			
-			// The oldest slot is added before it is shifted out. The total then counts the new
-			// delta twice and the four older ones, yet is divided by 4.
+			// The total counts the new delta and the three before it, and is divided by 4.
 			for(var _i = m_ScreenShiftArray.Length - 1; _i>0; _i--){
-				tot_inertia += m_ScreenShiftArray[_i];
+				tot_inertia += m_ScreenShiftArray[_i-1];
 				m_ScreenShiftArray[_i] = m_ScreenShiftArray[_i-1];
 			}
 			m_ScreenShiftArray[0] = _shift * _power;

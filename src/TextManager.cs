@@ -461,7 +461,7 @@ public class TextManager : MonoBehaviour
       //Korean Won = ₩ or KRW
       word = word.Replace("₩", "KRW ");
       //Swiss Francs = CHF
-      word = word.Replace("CHF", "CHR ");
+      word = word.Replace("CHF", "CHF ");
       //Thai Baht = ฿ or THB
       word = word.Replace("฿", "THB ");
       //Turkish New Lira = YTL or TRY
@@ -613,7 +613,6 @@ public class TextManager : MonoBehaviour
 				  (Texture)Resources.Load("Prefabs/Dynamic_Assets/Textures/alphabetBlue", typeof(Texture));
 				break;
 				case TextSkin.F_Blue:
-				case TextSkin.F_Yellow:
 				  l_letter.renderer.material =
 				  (Material)Resources.Load("Prefabs/Game_Logic/Materials/gui_alphabetBlue", typeof(Material));
 				break;
@@ -622,6 +621,7 @@ public class TextManager : MonoBehaviour
 				  (Material)Resources.Load("Prefabs/Game_Logic/Materials/gui_alphabetWhite", typeof(Material));
 				break;
 				case TextSkin.F_Normal:
+				case TextSkin.F_Yellow:
 				  l_letter.renderer.material =
 				  (Material)Resources.Load("Prefabs/Game_Logic/Materials/gui_alphabetYellow", typeof(Material));
 				break;
@@ -1008,7 +1008,7 @@ public class TextManager : MonoBehaviour
       // state and the ID counter stay untouched.
       if(refreshIfSame == true && m_ValidCurrentSubtitle == true)
       {
-          return m_SavedSubtitleId;
+          return m_SaveSubtitleId;
       }
 
 

@@ -218,7 +218,6 @@ public class TouchManager : MonoBehaviour
 				InfoManager.GetInstance().ButtonPressed(InfoManager.ButtonType.AfterGameMenu);
 				return true;
 				
-			case "gui_menu_logo":
 			case "TestButtonUnlockAll":
 				Debug.Log("Unlock all cheat. At: " + Time.time);
 				

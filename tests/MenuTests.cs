@@ -49,6 +49,10 @@ public class MenuTests : GameTest
 
 		Program.Wait(0.5f);
 		Program.Tap("_gui_episodes_back");
+		// The game's logo, on the leading panel, opens nothing.
+		Program.Drag(new Vector2(300f, 360f), new Vector2(900f, 360f));
+		Program.Tap("4_logo/gui_menu_logo");
+		Assert.False(InfoManager.GetInstance().IsUnlocked(1));
 		Assert.Equal(LevelSelectionManager.MenuState.MS_EPISODE_SELECT, menu.m_MenuState);
 	}
 
@@ -103,5 +107,15 @@ public class MenuTests : GameTest
 		Assert.Equal(LevelSelectionManager.MenuState.MS_LEVEL_SELECT, LevelSelectionManager.GetInstance().m_MenuState);
 		Assert.Equal(0, InfoManager.GetInstance().m_CurrentEpisode);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheMenusSceneCopyGivesWayToTheManagerMadeBeforeItStarts()
+	{
+		Program.Start(PrefsFile);
+		Engine.LoadScene(Scenes.Menu);
+		LevelSelectionManager made = LevelSelectionManager.GetInstance();
+		Program.Wait(0.1f);
+		Assert.Equal(new Object[] { made }, Object.FindObjectsOfType(typeof(LevelSelectionManager)));
 	}
 }

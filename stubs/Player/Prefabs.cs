@@ -25,6 +25,10 @@ public static class Prefabs
 		tests = tests.Find("buttons");
 		Button(tests, "TestButtonShowScore", -0.15f, 0f, 0.1f, 0.05f, 1f);
 		Button(tests, "TestButtonUnlockAll", 0.15f, 0f, 0.1f, 0.05f, 1f);
+		// The game's logo in the middle of the same panel, a GUI item that the menu's touches reach.
+		Transform logo = tests.parent.parent.Find("4_logo");
+		logo.localPosition = new Vector3(0f, 0f, -0.01f);
+		Button(logo, "gui_menu_logo", 0f, 0f, 0.3f, 0.1f, 1f);
 
 		// Options: the close button ("confirm") goes to the screen's corner by itself.
 		Transform options = Template(Popups + "gui_popup_options");
