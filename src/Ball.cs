@@ -762,7 +762,7 @@ public class Ball : MonoBehaviour
 			return;
 		}
 		BallManager.GetInstance().Forgot(this);
-		DeleteAssets();
+		m_IWasTerminatedOnce = DeleteAssets();
 	}
 	
 	/// <summary>

@@ -181,13 +181,13 @@ public class Block : MonoBehaviour
 
         if (m_JointOwner == true)
         {
-            // A joint's connectedBody may be null, and then this dereference throws.
-            if (hingeJoint != null && hingeJoint.connectedBody.GetComponent<Block>() != null)
+            // A joint anchored to the world has no connectedBody, and no block holds it.
+            if (hingeJoint != null && hingeJoint.connectedBody != null && hingeJoint.connectedBody.GetComponent<Block>() != null)
             {
                 hingeJoint.connectedBody.GetComponent<Block>().SetJointHolder();
             }
 
-            if (fixedJoint != null && fixedJoint.connectedBody.GetComponent<Block>() != null)
+            if (fixedJoint != null && fixedJoint.connectedBody != null && fixedJoint.connectedBody.GetComponent<Block>() != null)
             {
                 fixedJoint.connectedBody.GetComponent<Block>().SetJointHolder();
             }
@@ -890,9 +890,8 @@ public class Block : MonoBehaviour
         {
             for (int i = 0; i < gameObject.transform.childCount; ++i)
             {
-                // FindChild does not depend on i, so a cage with a "jessie" child gets one
-                // JessieCage per child.
-                if (gameObject.transform.FindChild("jessie"))
+                // A cage with a "jessie" child gets one JessieCage.
+                if (gameObject.transform.GetChild(i).name == "jessie")
                 {
                     gameObject.AddComponent<JessieCage>();
                 }

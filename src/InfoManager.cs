@@ -512,7 +512,7 @@ public partial class InfoManager : MonoBehaviour
 		return 0;
 	}
 	void FireworksDeploy() {
-		GameObject go = (GameObject)Instantiate( m_FireworksTemplate[Random.Range(0,3)] );
+		GameObject go = (GameObject)Instantiate( m_FireworksTemplate[Random.Range(0,4)] );
 		go.layer = LayerMask.NameToLayer("GUI"); 
 		go.transform.position = new Vector3( (Random.value * (m_FireworkType != FireworksType.REWARD ? 2f : 1f) - 1f) * GetOrthoCam().orthographicSize * GetOrthoCam().aspect, 
       		                                  Random.value * GetOrthoCam().orthographicSize, 5.89f);

@@ -178,8 +178,8 @@ public class ObjectSfx : MonoBehaviour
 				}
 			}
 			else if( m_IsStarted == true ) {
-				// After 1 s the flag clears, so a new move can trigger the sound again.
-				if( m_SoundBeginTime + 1.0f < Time.time ) {
+				// 1 s after the sound has played the flag clears, so a new move can trigger it again.
+				if( m_IsEnabled == false && m_SoundBeginTime + 1.0f < Time.time ) {
 					m_IsStarted = false;
 				}
 			}

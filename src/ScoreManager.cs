@@ -197,18 +197,18 @@ public class ScoreManager : MonoBehaviour
         switch (_special)
         {
             case (counter.BLOCK):
-                m_Blocks++;
+                m_Blocks += _addition;
                 // Example: two blocks give 2 * 25 = 50 points, and the pulse counter also gets 50.
                 _addition *= BLOCK_COST;
                 m_TargetScaleCounter += _addition;
                 break;
             case (counter.ALIEN):
-                m_Aliens++;
+                m_Aliens += _addition;
                 _addition *= ALIEN_COST;
                 m_TargetScaleCounter += _addition;
                 break;
             case (counter.STARS):
-                m_ShootedStars++;
+                m_ShootedStars += _addition;
                 // The result screen has three star slots, so the count is clamped to 3 even when
                 // more are collected.
                 if (m_ShootedStars > 3)
@@ -273,7 +273,7 @@ public class ScoreManager : MonoBehaviour
             if (delay > 1.0f)
             {
                 Destroy(m_PopupScore[i].m_Text);
-                m_PopupScore.RemoveAt(i);
+                m_PopupScore.RemoveAt(i--);
             }
         }
 
@@ -1241,7 +1241,7 @@ public class ScoreManager : MonoBehaviour
         Vector3 pos = InfoManager.GetInstance().GetOrthoCam().ScreenToWorldPoint(
             new Vector3(InfoManager.GetInstance().GetScreenWidth(), 0f, 0f));
 
-        Transform hintBoble = GameObject.Find("alien_bubble(Clone)").transform;
+        GameObject hintBoble = GameObject.Find("alien_bubble(Clone)");
         if (hintBoble)
         {
             Vector3 tmp = pos;
@@ -1250,7 +1250,7 @@ public class ScoreManager : MonoBehaviour
             hintBoble.transform.position = tmp;
         }
 
-        Transform hint = GameObject.Find("alien_hint(Clone)").transform;
+        GameObject hint = GameObject.Find("alien_hint(Clone)");
         if (hint)
         {
             Vector3 tmp = pos;

@@ -122,12 +122,14 @@ public class Tutorial : MonoBehaviour
 
 	public void TouchBegin(string buttonName)
 	{
-		// Handles only the first exit touch. Before step 3 the touch plays the sounds and sets the
-		// flag but does not dismiss.
+		// Handles only the first exit touch. Before step 3 the touch plays the sounds and marks the
+		// tutorial to dismiss once its captions are shown.
 		if (buttonName == "exit" && !m_ContinueButtonWasTouched)
 		{
 			if (m_Progress == 3)
 				PreDismiss();
+			else
+				m_DismissReady = true;
 			
 			PopupManager.playConfirmSound();
 			SfxManager.GetInstance().Play(SfxManager.Sounds.TS_Tutorial_Out_1a, 1f, 0.8f);

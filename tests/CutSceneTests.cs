@@ -37,6 +37,17 @@ public class CutSceneTests : GameTest
 	}
 
 	[Fact]
+	public void AnExitTouchedBeforeTheButtonShowsClosesTheTutorialOnceItsCaptionsAreShown()
+	{
+		Enter(PrefsFile, 2);
+		Program.Wait(1.5f);
+		GameObject.FindGameObjectWithTag("TutorialObject").GetComponent<Tutorial>().TouchBegin("exit");
+		Program.Wait(4f);
+		Assert.Equal(TouchManager.Environment.INGAME, AtMenu.Touches);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
 	public void AnEpisodeTitleShowsWithItsDialogUntilATapSkipsIt()
 	{
 		Enter(PrefsFile, 15);

@@ -139,6 +139,20 @@ public class HitTests : GameTest
 	}
 
 	[Fact]
+	public void ABlockHingedToTheWorldIsSetUpWithTheRest()
+	{
+		LayoutLevel.Load(PrefsFile, () =>
+		{
+			GameObject hinged = LayoutLevel.Box("Block_Metal", new Vector3(4f, 3f, 0f), 0.5f);
+			hinged.AddComponent<Block>();
+			hinged.AddComponent<HingeJoint>();
+		});
+		Program.Wait(3f);
+		Assert.Empty(Engine.Exceptions);
+		Assert.False(GameObject.FindGameObjectsWithTag("Block_Wood")[0].rigidbody.isKinematic);
+	}
+
+	[Fact]
 	public void AnAlienSurvivesALightTouchButNotAHardHit()
 	{
 		LayoutLevel.Load(PrefsFile, () => { });
