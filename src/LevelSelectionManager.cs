@@ -130,11 +130,12 @@ public class LevelSelectionManager : MonoBehaviour
 
     void Start()
     {
-        // A scene copy that is not the registered singleton removes itself, and the shared
-        // instance is created if there is none.
+        // A scene copy that is not the registered singleton removes itself, without an Update
+        // of its own, and the shared instance is created if there is none.
         if (HasInstance() != this) //clone begone!
         {
             Destroy(gameObject);
+            enabled = false;
         }
 
         GetInstance(); // ensure instance is initialized
@@ -778,9 +779,9 @@ public class LevelSelectionManager : MonoBehaviour
                     GameObject old_txt = episodes.GetChild(i + 1).transform.FindChild("txt").gameObject;
                     UnityEngine.Object.Destroy(old_txt);
                 }
-                // Locked episode i takes its label from the key EPISODE_NAME_0 + i, the same name
-                // GetEpisodeHeadText returns for i-1.
-                string title_1 = TextsFile.GetText((StringConst.STR_KEY)(StringConst.STR_KEY.EPISODE_NAME_0 + 1 + (i - 1)));
+                // Locked episode i takes its label from the key EPISODE_NAME_0 + 1 + i, the same name
+                // GetEpisodeHeadText returns for i.
+                string title_1 = TextsFile.GetText((StringConst.STR_KEY)(StringConst.STR_KEY.EPISODE_NAME_0 + 1 + i));
                 GameObject para_txt = TextManager.GetInstance().GetWord(title_1, TextManager.TextSkin.F_Yellow, TextManager.Align.ACenter);
                 para_txt.transform.parent = episodes.GetChild(i + 1).transform;
                 para_txt.name = "txt";

@@ -41,6 +41,9 @@ public class MenuTests : GameTest
 		Assert.Equal(1, InfoManager.GetInstance().m_CurrentEpisode);
 		Program.Drag(new Vector2(300f, 360f), new Vector2(900f, 360f));
 		Assert.Equal(0, InfoManager.GetInstance().m_CurrentEpisode);
+		// The locked second episode's card bears its name, a glyph a letter.
+		Transform card = menu.transform.Find("GUI_EpisodesSelect").GetChild(2).Find("txt");
+		Assert.Equal(menu.GetEpisodeHeadText(1).Length, card.childCount);
 
 		Program.Tap("gui_menucastle_1");
 		Assert.Equal(LevelSelectionManager.MenuState.MS_LEVEL_SELECT, menu.m_MenuState);

@@ -187,6 +187,12 @@ public class RewardTests : GameTest
 		Assert.Equal(InfoManager.GetInstance().GetLevelName(14), Application.loadedLevelName);
 		Assert.Equal(1, InfoManager.m_GoToEpisodeSelect);
 		Assert.False(BackTable().gameObject.active);
+
+		// Its close leads to the menu's episodes, at the next one.
+		AtMenu.Back();
+		Program.Wait(5f);
+		Assert.Equal(LevelSelectionManager.MenuState.MS_EPISODE_SELECT, LevelSelectionManager.GetInstance().m_MenuState);
+		Assert.Equal(1, InfoManager.GetInstance().m_CurrentEpisode);
 	}
 
 	[Fact]
