@@ -235,8 +235,8 @@ public class ActionGUIItem : MonoBehaviour {
 	
 	Vector3 WorldToOrtho(Vector3 worldPos)
 	{
-		// Maps a world point into the overlay camera's space through shared viewport coordinates,
-		// then adds the base offset.
-		return (ActionGUIManager.GetInstance().camera.ViewportToWorldPoint(Camera.main.WorldToViewportPoint(worldPos))) + m_BuzzOffset;
+		// Maps a world point into the overlay camera's space through shared viewport coordinates;
+		// Update adds the offsets, the base one among them.
+		return (ActionGUIManager.GetInstance().camera.ViewportToWorldPoint(Camera.main.WorldToViewportPoint(worldPos)));
 	}
 }

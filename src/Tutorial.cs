@@ -93,6 +93,13 @@ public class Tutorial : MonoBehaviour
 		m_ProgressTimeStamp = Time.time;
 	}
 
+	// A level left while the tutorial shows (its retry or menu button) gets its time scale back.
+	void OnDestroy()
+	{
+		if (m_TimeScaleBak != -1f)
+			Time.timeScale = m_TimeScaleBak;
+	}
+
 	/* this function gets called when a tutorial is over and doesn't rely on the presence of the GUITutorial object */
 	void Dismiss()
 	{

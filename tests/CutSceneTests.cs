@@ -37,6 +37,17 @@ public class CutSceneTests : GameTest
 	}
 
 	[Fact]
+	public void ALevelLeftWhileItsTutorialShowsLeavesTheGameAtItsOwnPace()
+	{
+		Enter(PrefsFile, 2);
+		Program.Wait(12f);
+		AtMenu.Tap("gui_menu");
+		Program.Wait(20f);
+		Assert.Equal("LevelSelection", Application.loadedLevelName);
+		Assert.Equal(1f, Time.timeScale);
+	}
+
+	[Fact]
 	public void AnExitTouchedBeforeTheButtonShowsClosesTheTutorialOnceItsCaptionsAreShown()
 	{
 		Enter(PrefsFile, 2);

@@ -52,10 +52,12 @@ public class ThrowTests : GameTest
 		Ball ball = SlingManager.GetInstance().GetLoadedBall();
 		Assert.Equal(Ball.BallState.STATE_PENDING, ball.m_BallState);
 		Assert.True((ball.transform.position - BuzzManager.GetInstance().GetHandPos()).magnitude < 0.1f);
+		// With no power to use, the action button waits below the screen.
+		Camera gui = ActionGUIManager.GetInstance().camera;
+		Assert.True(gui.WorldToViewportPoint(GameObject.Find("GUI_actionbutton(Clone)").transform.position).y < 0f);
 
 		InLevel.Touch(InLevel.PullFrom, TouchPhase.Began);
 		InLevel.Touch(InLevel.ShortPullTo, TouchPhase.Moved);
-		Camera gui = ActionGUIManager.GetInstance().camera;
 		Vector3 dot = gui.WorldToScreenPoint(GameObject.Find("gui_fingerdot(Clone)").transform.position);
 		Assert.True((new Vector2(dot.x, dot.y) - InLevel.ShortPullTo).magnitude < 1f);
 		Vector3 radar = Camera.main.WorldToScreenPoint(BuzzManager.GetInstance().GetPosition()) - gui.WorldToScreenPoint(GameObject.Find("gui_aiming_radar(Clone)").transform.position);

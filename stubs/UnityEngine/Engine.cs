@@ -180,6 +180,7 @@ namespace UnityEngine
 				{
 					DestroyNow(child.gameObject);
 				}
+				SendMessage(go, "OnDestroy", null);
 				foreach (Component c in go.m_Components)
 				{
 					c.m_Destroyed = true;
@@ -194,6 +195,10 @@ namespace UnityEngine
 			}
 			else if (obj is Component c)
 			{
+				if (c is MonoBehaviour mb)
+				{
+					Call(mb, "OnDestroy", null);
+				}
 				c.gameObject.m_Components.Remove(c);
 			}
 			obj.m_Destroyed = true;
