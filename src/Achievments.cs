@@ -407,12 +407,12 @@ public class Achievments : MonoBehaviour {
         m_OrhtoCam = InfoManager.GetInstance().GetOrthoCam();
         GameObject _obj = m_Foreground.transform.FindChild("top").gameObject;
 
-        Vector3 _orthoPos = m_OrhtoCam.ScreenToWorldPoint(new Vector3((float)InfoManager.GetInstance().GetScreenWidth() * 0.5f, (float)InfoManager.GetInstance().GetScreenHeight(), 0));
+        Vector3 _orthoPos = m_OrhtoCam.ScreenToWorldPoint(new Vector3(InfoManager.GetInstance().GetScreenWidth() * 0.5f, InfoManager.GetInstance().GetScreenHeight(), 0));
         _obj.transform.position = _orthoPos;
 
         _obj = m_Foreground.transform.FindChild("top").transform.FindChild("gui_bar_coins").gameObject;
         Vector3 _sizes = _obj.renderer.bounds.extents * 2f;
-        _orthoPos = m_OrhtoCam.ScreenToWorldPoint(new Vector3(0, (float)InfoManager.GetInstance().GetScreenHeight(), 0));
+        _orthoPos = m_OrhtoCam.ScreenToWorldPoint(new Vector3(0, InfoManager.GetInstance().GetScreenHeight(), 0));
         _orthoPos.x += _sizes.x * 0.55f;
         _orthoPos.y -= _sizes.y * 0.55f;
         _obj.transform.position = _orthoPos;
@@ -420,7 +420,7 @@ public class Achievments : MonoBehaviour {
 
 
         _obj = m_Foreground.transform.FindChild("down").gameObject;
-        _orthoPos = m_OrhtoCam.ScreenToWorldPoint(new Vector3((float)InfoManager.GetInstance().GetScreenWidth() * 0.5f, 0, 0));
+        _orthoPos = m_OrhtoCam.ScreenToWorldPoint(new Vector3(InfoManager.GetInstance().GetScreenWidth() * 0.5f, 0, 0));
         _sizes = m_Foreground.transform.FindChild("down").transform.FindChild("gui_panel_bottom").renderer.bounds.extents * 2f;
         _orthoPos.y -= _sizes.y * 0.25f;
         _obj.transform.position = _orthoPos;
@@ -458,7 +458,7 @@ public class Achievments : MonoBehaviour {
         m_MainButtonLayer = m_Foreground.transform.FindChild("_DimmScreen").gameObject;
         m_MainButtonLayer.active = false;
 
-        Vector3 _listPos = InfoManager.GetInstance().GetOrthoCam().ScreenToWorldPoint(new Vector3((float)InfoManager.GetInstance().GetScreenWidth() * 0.5f, (float)InfoManager.GetInstance().GetScreenHeight(), 0));
+        Vector3 _listPos = InfoManager.GetInstance().GetOrthoCam().ScreenToWorldPoint(new Vector3(InfoManager.GetInstance().GetScreenWidth() * 0.5f, InfoManager.GetInstance().GetScreenHeight(), 0));
         Vector3 _listSizes = m_MainButtonLayer.renderer.bounds.extents * 2f;
         _listPos.y -= _listSizes.y * 0.5f;
         _listPos.z = -1f;
@@ -516,7 +516,7 @@ public class Achievments : MonoBehaviour {
         if (_v2.x > InfoManager.GetInstance().GetScreenWidth())
         {
             _v1 = _obj.transform.FindChild("gui_panel_achievement").transform.localScale;
-            float _scaleX = (float)InfoManager.GetInstance().GetScreenWidth() / _v2.x;
+            float _scaleX = InfoManager.GetInstance().GetScreenWidth() / _v2.x;
             _v1.x *= _scaleX;
             _obj.transform.FindChild("gui_panel_achievement").transform.localScale = _v1;
             _sizes = _obj.transform.FindChild("gui_panel_achievement").renderer.bounds.extents * 2f;
