@@ -129,7 +129,7 @@ public class PopupManager : MonoBehaviour
 		if (m_Singleton == null)
 		{
 			m_GameObject = new GameObject("#PopupManager");
-			m_Singleton = (PopupManager)m_GameObject.AddComponent<PopupManager>();
+			m_Singleton = m_GameObject.AddComponent<PopupManager>();
 		}
 		return m_Singleton;
 	}
