@@ -45,11 +45,11 @@ public static class AnalyticsInterface
 		{
 			return;
 		}
-		AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 		// The activity is read from UnityPlayer and the Java class is resolved before getInstance,
 		// which needs that class handle.
 		AnalyticsInterface.m_ELVOFENAnalyticsAndroid = new AndroidJavaClass("com.cytera.ToyStorySmashIt.ApplicationActivity");
-		AnalyticsInterface.m_UnityActivity = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
+		AnalyticsInterface.m_UnityActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
 		AnalyticsInterface.m_ELVOFENAnalyticsAndroidInstance = AnalyticsInterface.m_ELVOFENAnalyticsAndroid.CallStatic<AndroidJavaObject>("getInstance", new object[0]);
 		Debug.Log(string.Concat(new object[]
 		{
