@@ -558,7 +558,7 @@ public class LevelSelectionManager : MonoBehaviour
     private void SetGuiFixButtonsPos()
     {
         // Fix getting options button out of screen space
-        if ((bool)m_GUIMenu.transform.FindChild("menuOptions"))
+        if (m_GUIMenu.transform.FindChild("menuOptions"))
         {
             GameObject options = m_GUIMenu.transform.FindChild("menuOptions").gameObject;
             options.transform.position =
@@ -595,7 +595,7 @@ public class LevelSelectionManager : MonoBehaviour
         InfoManager.GetInstance().SetVisibility(red_smashit.Find("logo_smashit_en"), TextsFile.GetCurrentLang() != TextsFile.lang.RU);
 
         GameObject old_para_txt;
-        if ((bool)frstep.Find("7_moreCytera").transform.GetChild(0).transform.FindChild("button_more_cytera"))
+        if (frstep.Find("7_moreCytera").transform.GetChild(0).transform.FindChild("button_more_cytera"))
         {
             old_para_txt = frstep.Find("7_moreCytera").transform.GetChild(0).transform.FindChild("button_more_cytera").gameObject;
             UnityEngine.Object.Destroy(old_para_txt);
@@ -774,14 +774,14 @@ public class LevelSelectionManager : MonoBehaviour
                 InfoManager.GetInstance().SetVisibility(episodes.GetChild(i + 1).transform.FindChild("gui_episode_unlocked"), false);
                 InfoManager.GetInstance().SetVisibility(episodes.GetChild(i + 1).transform.FindChild("#Lock"), true);
                 InfoManager.GetInstance().SetVisibility(episodes.GetChild(i + 1).transform.FindChild("StarBar"), true);
-                if ((bool)episodes.GetChild(i + 1).transform.FindChild("txt"))
+                if (episodes.GetChild(i + 1).transform.FindChild("txt"))
                 {
                     GameObject old_txt = episodes.GetChild(i + 1).transform.FindChild("txt").gameObject;
                     UnityEngine.Object.Destroy(old_txt);
                 }
                 // Locked episode i takes its label from the key EPISODE_NAME_0 + 1 + i, the same name
                 // GetEpisodeHeadText returns for i.
-                string title_1 = TextsFile.GetText((StringConst.STR_KEY)(StringConst.STR_KEY.EPISODE_NAME_0 + 1 + i));
+                string title_1 = TextsFile.GetText(StringConst.STR_KEY.EPISODE_NAME_0 + 1 + i);
                 GameObject para_txt = TextManager.GetInstance().GetWord(title_1, TextManager.TextSkin.F_Yellow, TextManager.Align.ACenter);
                 para_txt.transform.parent = episodes.GetChild(i + 1).transform;
                 para_txt.name = "txt";
@@ -823,11 +823,11 @@ public class LevelSelectionManager : MonoBehaviour
 
         for (int i = 0; i < episodesPictures.childCount; i++)
         {
-            Vector3 old_pos = Vector3.zero;
+            Vector3 layerPos = Vector3.zero;
             // The parallax depth of each picture layer comes from its local z. A larger z moves
             // the layer more.
-            old_pos.x = m_RealEpisodesPosition.x * (.1f * episodesPictures.GetChild(i).localPosition.z);
-            episodesPictures.GetChild(i).GetChild(0).localPosition = old_pos;
+            layerPos.x = m_RealEpisodesPosition.x * (.1f * episodesPictures.GetChild(i).localPosition.z);
+            episodesPictures.GetChild(i).GetChild(0).localPosition = layerPos;
         }
 
 
@@ -1404,8 +1404,7 @@ public class LevelSelectionManager : MonoBehaviour
         }
 
         // Pushes the camera target ten times its remaining offset past the current position.
-        Vector3 q = (m_TargetCameraPos - m_ActualCameraPos) * 10f;
-        m_TargetCameraPos += q;
+        m_TargetCameraPos += (m_TargetCameraPos - m_ActualCameraPos) * 10f;
 
         m_TouchActive = false;
     }
@@ -1672,7 +1671,7 @@ public class LevelSelectionManager : MonoBehaviour
     private void SetEpisodeStarsCount(GameObject starsBar, int episodePicture, int stars, int max, Vector3 offset, bool total = false)
     {
         // Clean old value
-        if ((bool)starsBar.transform.FindChild("count") )
+        if (starsBar.transform.FindChild("count") )
         {
             GameObject old_val;
             // Walks backwards because Destroy only takes effect at the end of the frame, and stale
@@ -1712,7 +1711,7 @@ public class LevelSelectionManager : MonoBehaviour
 
         if (total)
         {
-            if ((bool)starsBar.transform.FindChild("total"))
+            if (starsBar.transform.FindChild("total"))
             {
                 GameObject old_txt = starsBar.transform.FindChild("total").gameObject;
                 UnityEngine.Object.Destroy(old_txt);
