@@ -1163,9 +1163,9 @@ public class TextManager : MonoBehaviour
 		  // Porcula special
 		  if(who == Character.C_DialogHamPorcula)
 		  {
-			Vector3 a = l_charEnvelope.transform.position;
-			a.y += 2;
-			l_charEnvelope.transform.position = a;
+			Vector3 l_envelopePosition = l_charEnvelope.transform.position;
+			l_envelopePosition.y += 2;
+			l_charEnvelope.transform.position = l_envelopePosition;
 		  }
 
           // Starts the entry slide timing read by UpdateSubtitles.
@@ -1435,7 +1435,7 @@ public class TextManager : MonoBehaviour
     {
       // The recursion sets the object and all its descendants, so the board's pieces are shown or
       // hidden together.
-      if((bool)obj)
+      if(obj)
       {
         // Change our own status and our children at once..
         obj.active = show;
