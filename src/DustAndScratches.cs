@@ -100,12 +100,10 @@ public class DustAndScratches : MonoBehaviour
 		m_NextVerticalLineTimeStamp = -1.0f;
 		for (int i = 0; i < m_VerticalLineList.Count; i++)
 		{
-			VisibleObject obj = m_VerticalLineList[i];
 			// The scale makes the sprite's half-height equal the camera's orthographic size, so it
 			// fills the full screen height.
-			obj.mObject.localScale = Vector3.one * cam.orthographicSize / m_VerticalLineList[i].mObject.renderer.bounds.extents.y;
-			VisibleObject d = m_VerticalLineList[i];
-			d.mObject.gameObject.active = false;
+			m_VerticalLineList[i].mObject.localScale = Vector3.one * cam.orthographicSize / m_VerticalLineList[i].mObject.renderer.bounds.extents.y;
+			m_VerticalLineList[i].mObject.gameObject.active = false;
 			m_VerticalLineList[i].mObject.localPosition = Vector3.zero;
 		}
 	}
