@@ -133,7 +133,7 @@ public class ScoreTable : MonoBehaviour {
 		// 0.35 each, with an extra 0.2 after every fifth row and 0.5 after every fifteenth.
 		for(var _i = 0; _i < 90; _i++)
 		{
-			_tempName = TextsFile.GetText(StringConst.STR_KEY.LEVELN_NAME_0+((int)((_i))));
+			_tempName = TextsFile.GetText(StringConst.STR_KEY.LEVELN_NAME_0+_i);
 			_tempRd = InfoManager.GetInstance().GetSTRecord(_i);
 			_tempScore = _tempRd.m_HighScoore;
 			_tempStars = _tempRd.m_TopStarScore;
