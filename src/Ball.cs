@@ -264,7 +264,7 @@ public class Ball : MonoBehaviour
 		int last = SlingManager.GetInstance().GetElementSize()-2;
 		
 		// For example, with last=48 and center=12, dz = (36/48) * path length * 0.3.
-		float dz = ((float)(last-center)/last) *(m_StrikePath[last]-m_StrikePath[0]).magnitude*1f;
+		float dz = ((last-center)/last) *(m_StrikePath[last]-m_StrikePath[0]).magnitude*1f;
 		dz*=0.3f;
 		screenspace.z+=dz;
 		
@@ -439,8 +439,8 @@ public class Ball : MonoBehaviour
 		// from the thrower.
 		if (m_DelayedAction)
 		{
-			Vector3 dada = this.transform.position - BuzzManager.GetInstance().transform.position;
-			if (dada.magnitude > 0.7f)
+			Vector3 buzzToBall = this.transform.position - BuzzManager.GetInstance().transform.position;
+			if (buzzToBall.magnitude > 0.7f)
 			{
 				m_DelayedAction = false;
 				ForcedPuff();
