@@ -624,7 +624,7 @@ public class Block : MonoBehaviour
                 } break;
         }
 
-        ScoreManager.GetInstance().AddScore((int)1, ScoreManager.counter.BLOCK);
+        ScoreManager.GetInstance().AddScore(1, ScoreManager.counter.BLOCK);
 
         BlockManager.GetInstance().DissolveNotify(this);
 
