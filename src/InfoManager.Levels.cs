@@ -254,17 +254,17 @@ public partial class InfoManager : MonoBehaviour
 	{
 		ScoreT scoreT;
 		m_ScoreList.TryGetValue(_levelName, out scoreT);
-		int maxScore = (_aliens * 500) + ((GetBallCount(_levelName, 1) - scoreT.m_3StarsBalls) * 2500 ) + 15000;
+		int maxScore = (_aliens * ScoreManager.ALIEN_COST) + ((GetBallCount(_levelName, 1) - scoreT.m_3StarsBalls) * ScoreManager.BALLS_COST ) + 15000;
 		if (_scoore > maxScore) maxScore = _scoore;
 		int stars = GetEarnedStars( _scoore, maxScore, _aliens);
 		
 		bool newStars = false;
-		bool oracle = false;
+		bool threeStars = false;
 		if (scoreT.m_TopStarScore < stars) {
 			scoreT.m_TopStarScore = stars;
 			newStars = true;
 			if (stars >= 3) {
-				oracle = true; // we have new achie
+				threeStars = true; // we have new achie
 			}
 		}
 		if (scoreT.m_HighScoore == 0 && !m_IsThisLevelRestarted) { // zero hightscore at level means that this is the firescore.. not that pre one restarted
@@ -287,7 +287,7 @@ public partial class InfoManager : MonoBehaviour
 		if (newStars && CheckIfUnlockEpisode(QickCountAllStar(), -1f) > 0) { // final check for episode unlock..
 			ScoreManager.GetInstance().ShowNewEpisodePopupAfterAnimationDone();
 		}
-		if (oracle) { // 3 stars reached
+		if (threeStars) { // 3 stars reached
 			m_Achievements.CheckForPerfectOneAch(m_CurrentEpisode);
 		}
 		m_PlayerExp ++;
@@ -299,10 +299,10 @@ public partial class InfoManager : MonoBehaviour
 		if (_score >= _maxScore * 0.99f) {
 			return 3;
 		}
-		if (_score >=  ((_aliens * 500) + 5000 + 5000) ) {
+		if (_score >=  ((_aliens * ScoreManager.ALIEN_COST) + 5000 + 5000) ) {
 			return 2;
 		}
-		if (_score >= (_aliens * 500) ) {
+		if (_score >= (_aliens * ScoreManager.ALIEN_COST) ) {
 			return 1;
 		}
 		return 0;
