@@ -719,8 +719,8 @@ public partial class InfoManager : MonoBehaviour
 			scoreT = m_ScoreList[name];
 			old = scoreT.m_SavedValue;
 			one = scoreT.m_IsUnlocked ? 1 : 0;
-			one |= ((int)(scoreT.m_TopStarScore & 0x7) << 1);
-			one |= ((int)scoreT.m_HighScoore << 4);
+			one |= ((scoreT.m_TopStarScore & 0x7) << 1);
+			one |= (scoreT.m_HighScoore << 4);
 			scoreT.m_SavedValue = one;
 			m_ScoreList[name] = scoreT;
 			if (one != old) {
