@@ -156,12 +156,12 @@ public class Tutorial : MonoBehaviour
 		// The caption is scaled to fit the table width minus a margin, taking its own width and
 		// the parent's scale into account. The scale is capped at 7% of the table's half-height so
 		// short captions don't grow too big.
-		float scrap = (m_TextSkin1.transform.parent.renderer.bounds.extents.x * 2f - 2.35f) / m_TextSkin1.GetComponent<Boundary>().extents.x / m_TextSkin1.transform.parent.parent.localScale.x;
+		float scale = (m_TextSkin1.transform.parent.renderer.bounds.extents.x * 2f - 2.35f) / m_TextSkin1.GetComponent<Boundary>().extents.x / m_TextSkin1.transform.parent.parent.localScale.x;
 		
-		if (scrap > m_TextSkin1.transform.parent.renderer.bounds.extents.y * 0.07f)
-			scrap = m_TextSkin1.transform.parent.renderer.bounds.extents.y * 0.07f;
+		if (scale > m_TextSkin1.transform.parent.renderer.bounds.extents.y * 0.07f)
+			scale = m_TextSkin1.transform.parent.renderer.bounds.extents.y * 0.07f;
 		
-		m_TextSkin1.transform.localScale = Vector3.one * scrap;
+		m_TextSkin1.transform.localScale = Vector3.one * scale;
 		
 		m_BouncingEffectList.Add(new BouncingEffectData(m_TextSkin1.transform));
 	}
@@ -177,12 +177,12 @@ public class Tutorial : MonoBehaviour
 		m_TextSkin2.transform.parent = m_GUITutorial.Find("gui_tutorial_tablefront");
 		InfoManager.GetInstance().SetLayer(m_TextSkin2.transform, LayerMask.NameToLayer("GUI_CutScene"));
 		
-		float scrap = (m_TextSkin2.transform.parent.renderer.bounds.extents.x * 2f - 2.5f) / m_TextSkin2.GetComponent<Boundary>().extents.x / m_TextSkin2.transform.parent.parent.localScale.x;
+		float scale = (m_TextSkin2.transform.parent.renderer.bounds.extents.x * 2f - 2.5f) / m_TextSkin2.GetComponent<Boundary>().extents.x / m_TextSkin2.transform.parent.parent.localScale.x;
 
-		if (scrap > m_TextSkin2.transform.parent.renderer.bounds.extents.y * 0.07f)
-			scrap = m_TextSkin2.transform.parent.renderer.bounds.extents.y * 0.07f;
+		if (scale > m_TextSkin2.transform.parent.renderer.bounds.extents.y * 0.07f)
+			scale = m_TextSkin2.transform.parent.renderer.bounds.extents.y * 0.07f;
 
-		m_TextSkin2.transform.localScale = Vector3.one * scrap;
+		m_TextSkin2.transform.localScale = Vector3.one * scale;
 		
 		// The caption sits below the first one at a spacing taken from that caption's scaled
 		// height. Without a first caption it takes the first caption's top position.
@@ -205,14 +205,14 @@ public class Tutorial : MonoBehaviour
 		InfoManager.GetInstance().SetLayer(m_TextSkin3.transform, LayerMask.NameToLayer("GUI_CutScene"));
 		m_TextSkin3.transform.parent = m_GUITutorial.Find("gui_tutorial_tablefront");
 		
-		float scrap = (m_TextSkin3.transform.parent.renderer.bounds.extents.x * 2f - 2.5f) / m_TextSkin3.GetComponent<Boundary>().extents.x / m_TextSkin3.transform.parent.parent.localScale.x;
+		float scale = (m_TextSkin3.transform.parent.renderer.bounds.extents.x * 2f - 2.5f) / m_TextSkin3.GetComponent<Boundary>().extents.x / m_TextSkin3.transform.parent.parent.localScale.x;
 
-		if (scrap > m_TextSkin2.transform.parent.renderer.bounds.extents.y * 0.07f)
-			scrap = m_TextSkin2.transform.parent.renderer.bounds.extents.y * 0.07f;
+		if (scale > m_TextSkin2.transform.parent.renderer.bounds.extents.y * 0.07f)
+			scale = m_TextSkin2.transform.parent.renderer.bounds.extents.y * 0.07f;
 		
-		m_TextSkin3.transform.localScale = Vector3.one * scrap;
+		m_TextSkin3.transform.localScale = Vector3.one * scale;
 		
-		m_TextSkin3.transform.localScale = Vector3.one * scrap;
+		m_TextSkin3.transform.localScale = Vector3.one * scale;
 		// Placed under the second caption, so it needs m_Text2 to be set whenever m_Text3 is set.
 		m_TextSkin3.transform.position = m_TextSkin2.transform.position + Vector3.down * (m_TextSkin2.GetComponent<Boundary>().extents.y * 1.6f * m_TextSkin2.transform.localScale.y * 6.5f);
 
@@ -456,9 +456,9 @@ public class Tutorial : MonoBehaviour
 			
 			if (Application.loadedLevel > 1)
 			{
-				float scrap = (Time.time - m_ProgressTimeStamp);
+				float elapsed = (Time.time - m_ProgressTimeStamp);
 				Vector3 aFixedPos = m_GUITutorial.Find("gui_tutorial_tablefront").localPosition;
-				float tableOffsetX = scrap * 6.85f;
+				float tableOffsetX = elapsed * 6.85f;
 				aFixedPos.x = tableOffsetX;
 				m_GUITutorial.Find("gui_tutorial_tablefront").transform.localPosition = aFixedPos;
 				m_GUITutorial.Find("gui_tutorial_character").transform.localPosition = aFixedPos + new Vector3(-0.08269937f * 0.1f, 0f);
