@@ -45,9 +45,9 @@ public class EpisodeTitle : MonoBehaviour
 		// Dividing by timeScale keeps the animation at real-time speed whatever the game speed is.
 		m_EPTitleState.speed = GetAnimationSpeed();
 		string lang = TextsFile.GetLangIdentifier(TextsFile.GetCurrentLang());
-		int lvl = InfoManager.GetInstance().m_CurrentEpisode + 1;
+		int episode = InfoManager.GetInstance().m_CurrentEpisode + 1;
 		transform.FindChild("EpisodeTitle").transform.FindChild("multi_language")
-			.transform.renderer.material.mainTexture = Resources.Load("Prefabs/Game_Logic/GUI/_LOCALIZED/episode" + lvl + "_caption_" + lang,typeof(Texture2D)) as Texture2D;
+			.transform.renderer.material.mainTexture = Resources.Load("Prefabs/Game_Logic/GUI/_LOCALIZED/episode" + episode + "_caption_" + lang,typeof(Texture2D)) as Texture2D;
 	}
 
 	private float GetAnimationSpeed()
