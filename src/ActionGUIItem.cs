@@ -42,7 +42,7 @@ public class ActionGUIItem : MonoBehaviour {
 	void Start () {
 	}
 	
-	void ApplyRunningVector(float vector)
+	void ApplyRunningVector(float runningSpeed)
 	{
 		// target position
 		if (m_Parent)
@@ -54,10 +54,10 @@ public class ActionGUIItem : MonoBehaviour {
 			m_TargetPosition = WorldToOrtho(BuzzManager.GetInstance().GetPosition());
 			// With no parent, the target is pushed ahead along the running direction. Together
 			// with the line below, the net shift is -0.1 times the speed.
-			m_TargetPosition.x += vector * -0.5f;	// offset : show next buttons in advance...
+			m_TargetPosition.x += runningSpeed * -0.5f;	// offset : show next buttons in advance...
 		}
 		
-		m_TargetPosition.x += vector * 0.4f;	// offset : always buzz is at right hand
+		m_TargetPosition.x += runningSpeed * 0.4f;	// offset : always buzz is at right hand
 	}
 	
 	const float HIDE_DISTANCE = 5.0f;
