@@ -1074,7 +1074,7 @@ public class Ball : MonoBehaviour
 			m_PufferBallSlopingFloorEndTime = Time.time + 4f;
 		}
 		
-		float force_modifier = 0;
+		float extraSilence = 0;
 		if (collision.collider.GetComponent<ObjectSfx>() != null && collision.collider.GetComponent<ObjectSfx>().IsBallImpactSfx())
 		{}
 		else
@@ -1118,7 +1118,7 @@ public class Ball : MonoBehaviour
 					case "GroundTag":
 						// A ground bounce moves the last-bounce time 2.5 s ahead, which silences
 						// bounce sounds for about 2.7 s.
-						force_modifier = 2.5f;
+						extraSilence = 2.5f;
 						SfxManager.GetInstance().Play(SfxManager.Sounds.TS_BallBounce_1a, addPitch:0.8f);
 						break;
 					default:
@@ -1134,7 +1134,7 @@ public class Ball : MonoBehaviour
 				}
 		}
 
-		m_LastFloorBounce = Time.time + force_modifier;
+		m_LastFloorBounce = Time.time + extraSilence;
 		
 		// An ice ball ends on its first collision.
 		if (m_BallType == InfoManager.BallType.TYPE_IceBall)

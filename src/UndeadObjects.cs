@@ -96,8 +96,8 @@ public class UndeadObjects : MonoBehaviour {
 	{
 		// The floor is pinned to height zero and only follows the hero's x and z.
 		position.y = 0;
-		Transform pos = 	m_AndysRoom.transform.Find("AR_FloorNew");
-		pos.transform.position = position;
+		Transform floor = 	m_AndysRoom.transform.Find("AR_FloorNew");
+		floor.transform.position = position;
 	}
 	
 	//////////////////////////////////////////////////////////////////////////Public & Protected(virtual)
