@@ -143,7 +143,7 @@ public class Ball : MonoBehaviour
 
 		m_DebugRay = new Ray[4];
 		
-		m_Shadow = (GameObject)Instantiate(Resources.Load("Prefabs/Game_Logic/Ball_shadow", typeof(GameObject))) as GameObject;
+		m_Shadow = (GameObject)Instantiate(Resources.Load("Prefabs/Game_Logic/Ball_shadow", typeof(GameObject)));
 		m_Shadow.transform.parent = this.transform;
 		m_Shadow.transform.localScale = Vector3.one* (type == InfoManager.BallType.TYPE_PufferBall ? 1f : 1f) / transform.localScale.magnitude
 			*1.2f*BALL_SHADOW_SCALE_MULTY;
@@ -939,15 +939,15 @@ public class Ball : MonoBehaviour
 	{
 		if (_ground)
 		{
-			GameObject snow_flake_splash = (GameObject)Instantiate(Resources.Load("Prefabs/Game_logic/SnowFlakeBubbleWater", typeof(GameObject))) as GameObject;
+			GameObject snow_flake_splash = (GameObject)Instantiate(Resources.Load("Prefabs/Game_logic/SnowFlakeBubbleWater", typeof(GameObject)));
 			snow_flake_splash.transform.position = transform.position;
 		}
 		else
 		{
-			GameObject snow_flake_explosion = (GameObject)Instantiate(Resources.Load("Prefabs/Game_logic/Effects/FX_SnowFlake", typeof(GameObject))) as GameObject;
+			GameObject snow_flake_explosion = (GameObject)Instantiate(Resources.Load("Prefabs/Game_logic/Effects/FX_SnowFlake", typeof(GameObject)));
 			snow_flake_explosion.transform.position = transform.position;
 			
-			GameObject snow_flake_explosion_glow = (GameObject)Instantiate(Resources.Load("Prefabs/Game_logic/Effects/FX_SnowFlakeGlow", typeof(GameObject))) as GameObject;
+			GameObject snow_flake_explosion_glow = (GameObject)Instantiate(Resources.Load("Prefabs/Game_logic/Effects/FX_SnowFlakeGlow", typeof(GameObject)));
 			snow_flake_explosion_glow.transform.position = transform.position;	
 		}
 	}
